@@ -1,10 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Quadratic and cubic Bézier helpers.
+/// Quadratic and cubic Bézier helpers; an instance is one cubic curve on its four control Points.
 /// </summary>
-public static class Bezier
+[System.Serializable]
+public class Bezier
 {
+    public Vector3[] Points = new Vector3[4];
+
+    // Length of the curve whose four control points start at Points[FirstPoint].
+    public float GetLength(int FirstPoint, int Accuracy) { return GetLength(Points[FirstPoint], Points[FirstPoint + 1], Points[FirstPoint + 2], Points[FirstPoint + 3], Accuracy); }
+
+    public Vector3 GetPoint(float t) { return GetPoint(Points[0], Points[1], Points[2], Points[3], t); }
+
+    // The heading along the curve at t.
+    public Quaternion GetDirection(float t) { return Quaternion.LookRotation(GetFirstDerivative(Points[0], Points[1], Points[2], Points[3], t)); }
+
     // Getting the bezier curve between two points. (P1 is the edge between 0-1)
     public static Vector3 GetPoint(Vector3 p0, Vector3 p1, Vector3 p2, float t)
     {

@@ -364,7 +364,7 @@ public class GameManager : MonoBehaviour
                 Obj.SetActive(!WantVehicleMode);
             }
 
-            CameraManager.Instance.SetCameraMode(WantVehicleMode ? CameraManager.CameraMode.ThirdPerson : CameraManager.CameraMode.FirstPerson);
+            CameraManager.Instance.SetCameraMode(WantVehicleMode ? CameraManager.CameraMode.IngameDriving : CameraManager.CameraMode.IngameWalking);
 
             if (ExitTransform != null)
             {

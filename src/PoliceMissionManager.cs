@@ -139,6 +139,12 @@ public class PoliceMissionManager:MonoBehaviour {
 		Shootout_NoHostages, Shootout_Hostages, CarChase_Bike, CarChase_Car, Escort_Car
 	}
 
+	// The chase states of JobState, as the cases in Update use them.
+	public enum JobStates
+	{
+		JobState_Active_AttackStarted = 1, JobState_Active_AttackStarted_PlayerNeedsToFall = 2, JobState_Active_AttackStarted_PlayerIsOffBike = 3, JobState_Active_AttackStarted_SkippedPlayerFall = 4
+	}
+
 	public List<ChaseMissionEventData> ChaseMissionData = new List<ChaseMissionEventData>();
 	public List<EscortMissionEventData> EscortMissionData = new List<EscortMissionEventData>();
 	public List<MissionEventData> MissionData = new List<MissionEventData>();
@@ -1689,7 +1695,7 @@ public class PoliceMissionManager:MonoBehaviour {
 			// Random.Range with ints excludes the upper bound, so general clips 1 to 5 and type
 			// clips 1 to 3 are chosen.
 			RandSound = Random.Range(1,6);
-			SoundManager.Instance.PlayOneShot("Radio_PromptJob_All_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform);
+			SoundManager.Instance.PlayOneShot("Radio_PromptJob_All_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform, Vector3.zero);
 		}
 		else
 		{
@@ -1698,16 +1704,16 @@ public class PoliceMissionManager:MonoBehaviour {
 				case MissionTypes.Shootout_NoHostages:
 				case MissionTypes.Shootout_Hostages:
 					RandSound = Random.Range(1,4);
-					SoundManager.Instance.PlayOneShot("Radio_PromptJob_Shootout_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform);
+					SoundManager.Instance.PlayOneShot("Radio_PromptJob_Shootout_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform, Vector3.zero);
 					break;
 				case MissionTypes.CarChase_Bike:
 				case MissionTypes.CarChase_Car:
 					RandSound = Random.Range(1,4);
-					SoundManager.Instance.PlayOneShot("Radio_PromptJob_Chase_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform);
+					SoundManager.Instance.PlayOneShot("Radio_PromptJob_Chase_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform, Vector3.zero);
 					break;
 				default:
 					RandSound = Random.Range(1,6);
-					SoundManager.Instance.PlayOneShot("Radio_PromptJob_All_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform);
+					SoundManager.Instance.PlayOneShot("Radio_PromptJob_All_"+RandSound, VehicleManager.Instance.GetActiveVehicle().Container.transform, Vector3.zero);
 					break;
 			}
 		}

@@ -40,7 +40,7 @@ public class VehicleAccelButtonManager : MonoBehaviour
 
         // Accelerator wins when both are held: neither gives 0, brake alone -1, otherwise 1.
         InputManager.Instance.SetAxis("Vertical_TouchInput", (!IsButtonDown[(int)Type.Accelerator] && !IsButtonDown[(int)Type.Break]) ? 0f : ((!IsButtonDown[(int)Type.Accelerator]) ? -1f : 1f) );
-        if ( GameManager.Instance.SelectedControlMethod != GameManager.ControlMethod.Touch )
+        if ( GameManager.Instance.SelectedControlMethod != GameManager.ControlMethods.Button )
         {
             return;
         }

@@ -674,6 +674,19 @@ public class VehicleManager : MonoBehaviour
 			LastAngularVelocity = ActiveRigidbody.angularVelocity;
 			LastPosition = ActiveRigidbody.transform.position;
 		}
+
+		// While the player drives, hands the driving input to the car: acceleration above 0 is
+		// throttle, below 0 brake, then reverse once stopped.
+		if (GameManager.Instance.IsInVehicleMode)
+		{
+			EVP.VehicleController Controller = GetActiveVehicle().CarScript.SelfVehicleController;
+			float Acceleration = InputManager.Instance.GetAcceleration(InputManager.MovementType.Movement);
+
+			Controller.throttleInput = Mathf.Clamp01(Acceleration);
+			Controller.brakeInput = Mathf.Clamp01(-Acceleration);
+			Controller.steerInput = InputManager.Instance.GetHorizontalTurn(InputManager.MovementType.Movement);
+			Controller.handbrakeInput = InputManager.Instance.GetHandbrake();
+		}
 	}
 
 	/// <summary>
