@@ -65,9 +65,9 @@ public class GameHost
         text.AppendLine("screens: " + string.Join(", ", screens));
         var popup = MessagePopupManager.Instance;
         if (popup != null && popup.Container != null && popup.Container.activeInHierarchy)
-            text.AppendLine("popup: " + popup.TitleLabel.text + " | " + popup.BodyLabel.text);
+            text.AppendLine("popup: " + popup.TitleLabel.text + " | " + popup.BodyLabel.text.Replace("\n", " / "));
         foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-            if (label.isVisible && !string.IsNullOrEmpty(label.text)) text.AppendLine("  " + label.name + ": " + label.text);
+            if (label.isVisible && !string.IsNullOrEmpty(label.text)) text.AppendLine("  " + label.name + ": " + label.text.Replace("\n", " / "));
         foreach (var s in GUI.DrawnTexts) text.AppendLine("  gui: " + s);
         return text.ToString();
     }

@@ -110,6 +110,7 @@ public class IAB_Manager : MonoBehaviour
 		
 		if(!GameManager.Instance.IsPremiumBuild && !SaveDataManager.Instance.PlayerAnalytics.HasPurchasedUnlockEverything)
 		{
+			BillingService.Init(this, PublicKey, OutConsumeItems, OutNonConsumeItems);
 		}
 	}
 	
@@ -148,6 +149,7 @@ public class IAB_Manager : MonoBehaviour
 	
 	public void ConsumeItem(string ProductID)
 	{
+		BillingService.Consume(ProductID);
 	}
 	
 	public string GenerateUniqueID()
@@ -231,11 +233,13 @@ public class IAB_Manager : MonoBehaviour
 	{
 		// Each callback that ends a purchase clears the pending payload.
 		ActiveDeveloperPayload = string.Empty;
+		GameManager.Instance.OnPurchaseFailed(ProductID, Error);
 	}
 	
 	private void OnPurchaseCancelled(string ProductID)
 	{
 		ActiveDeveloperPayload = string.Empty;
+		GameManager.Instance.OnPurchaseCancelled(ProductID);
 	}
 	
 	private void OnItemAlreadyOwned(string ProductID)
@@ -251,6 +255,7 @@ public class IAB_Manager : MonoBehaviour
 	private void OnOwnedItemReported(string ProductID)
 	{
 		DebugLog("Owned item reported: " + ProductID);
+		GameManager.Instance.OnOwnedItemReported(ProductID);
 	}
 	
 	private void OnItemConsumed(string ProductID)

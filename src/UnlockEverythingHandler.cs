@@ -89,6 +89,7 @@ public class UnlockEverythingHandler : MonoBehaviour
 
     public void DoPurchase()
     {
+        BillingService.Purchase("allvehicles_activeprice", IAB_Manager.Instance.GenerateUniqueID());
     }
 
     /// <summary>

@@ -24,7 +24,7 @@ public static partial class GameScene
         // Menu
         var menu = Screens[ST.Menu];
         Highlight(menu, ST.Menu, Button(BT.StartGameMap1, menu), Button(BT.StartGameMap2, menu), Button(BT.OptionsMenu, menu),
-            Button(BT.UnlockAllButtonPage, menu), Button(BT.CoinScreenOpen, menu), Button(BT.MoreGames, menu));
+            Button(BT.UnlockAllButtonPage, menu), Button(BT.AboutMoney, menu), Button(BT.MoreGames, menu));
         Make<UnlockAllMiniButtonHandler>("UnlockAllMini", menu).textLabel = Label("UnlockAllMiniLabel", menu);
 
         // In game: the buttons of both modes, the control containers and the debug buttons
@@ -94,7 +94,7 @@ public static partial class GameScene
         Billing.ItemList.Add(new IABInventory("removeads_highprice", "removeads", "$3.99"));
         Billing.ItemList.Add(new IABInventory("removeads_activeprice", "removeads", "$1.99"));
         Button(BT.CoinScreenClose, coins);
-        Button(BT.WatchRewardAdvert, coins);
+        Button(BT.CoinScreenOpen, coins);
         var ads = Make<InAppPurchaseAdsRandomizer>("InAppPurchaseAds", Screens[ST.Menu]);
         for (int i = 0; i < 3; i++) ads.InAppPurchaseAds.Add(Obj("InAppPurchaseAd" + i, ads.gameObject, false));
 

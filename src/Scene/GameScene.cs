@@ -74,6 +74,10 @@ public static partial class GameScene
         BuildMissions();
         BuildTraffic();
 
+        // The UI lives away from the world, on the UI layer, so that its colliders meet no car, ray or bullet.
+        UIRootObject.transform.position = new Vector3(0f, -10000f, 0f);
+        NGUITools.SetLayer(UIRootObject, LayerMask.NameToLayer("UI"));
+        Placeholders = Obj("Placeholders", UIRootObject, false);
         foreach (var component in Root.GetComponentsInChildren<MonoBehaviour>(true)) FillPlaceholders(component);
         foreach (var component in UIRootObject.GetComponentsInChildren<MonoBehaviour>(true)) FillPlaceholders(component);
     }
@@ -123,6 +127,8 @@ public static partial class GameScene
     // Blank placeholders, in bulk, for the object fields a component reads only to exist (art, sounds and
     // UI parts nothing else looks at). Fields named in Keep stay empty, as the game sets or tests them.
     static readonly HashSet<string> Keep = new HashSet<string>();
+    // Placeholder widgets stay out of sight.
+    static GameObject Placeholders;
 
     public static void FillPlaceholders(Component component)
     {
@@ -136,6 +142,7 @@ public static partial class GameScene
                 object value = null;
                 if (ft == typeof(GameObject)) value = Obj(field.Name, component.gameObject);
                 else if (ft == typeof(Transform)) value = Obj(field.Name, component.gameObject).transform;
+                else if (typeof(UIRect).IsAssignableFrom(ft)) value = Obj(field.Name, Placeholders).AddComponent(ft);
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) value = Obj(field.Name, component.gameObject).AddComponent(ft);
                 else if (ft == typeof(AudioClip)) value = Clip(field.Name);
                 else if (ft == typeof(Material)) value = new Material(Shader.Find("Standard"));

@@ -69,13 +69,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
         internal Renderer Owner;
 
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
+        public Material(Shader shader) { }
+        public Material(Material source) { name = source.name; color = source.color; }
     }
 
     public class Renderer : Component
@@ -96,7 +94,6 @@ namespace UnityEngine
             get { return Materials.Length > 0 ? Materials[0] : null; }
             set { if (Materials.Length == 0) Materials = new Material[1]; Materials[0] = value; }
         }
-        public Material[] sharedMaterials { get { return (Material[])Materials.Clone(); } set { Materials = (Material[])value.Clone(); } }
         public Material material { get { return Materials.Length > 0 ? Instance(0) : null; } set { sharedMaterial = value; } }
         public Material[] materials
         {
@@ -111,19 +108,29 @@ namespace UnityEngine
     {
         Vector3[] Positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) { Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return Positions[index]; }
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
+        Vector3[] Vertices = new Vector3[0];
+        internal MeshFilter Owner;
+        public Vector3[] vertices { get { return (Vector3[])Vertices.Clone(); } set { Vertices = (Vector3[])value.Clone(); } }
     }
 
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+
+        // The filter's own copy of its mesh, made on first use as Unity does.
+        public Mesh mesh
+        {
+            get
+            {
+                if (sharedMesh != null && sharedMesh.Owner != this) sharedMesh = new Mesh { name = sharedMesh.name + " Instance", vertices = sharedMesh.vertices, Owner = this };
+                return sharedMesh;
+            }
+            set { sharedMesh = value; }
+        }
     }
 
     public class ParticleSystem : Component
@@ -171,8 +178,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public Color color = Color.white;
-        public float range = 10f;
     }
 
     public class LensFlare : Behaviour
@@ -183,7 +188,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public static class Graphics

@@ -10,7 +10,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float[] layerCullDistances = new float[32];
-        public bool layerCullSpherical;
 
         // The first enabled camera tagged "MainCamera".
         public static Camera main
