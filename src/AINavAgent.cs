@@ -269,11 +269,9 @@ public class AINavAgent : MonoBehaviour
         // Only collisions with objects on a layer contained in RayHitLayers do any damage.
         if((int)RayHitLayers == ((int)RayHitLayers | (1 << Col.gameObject.layer)))
         {
-            // A single impact adds between 30 and 75 damage, whatever the actual impact speed.
-            DamageAmount = DamageAmount + Mathf.Clamp(Col.relativeVelocity.magnitude, 30f, 75f);
-
-            if(Col.gameObject.CompareTag("Player") == true)
-                DamageAmount = DamageAmount * (VehicleManager.Instance.GetActiveVehicle().Strength + 0.5f);
+            // A single impact adds between 30 and 75 damage, whatever the actual impact speed; a ram
+            // by the player's car adds it times the car's strength + 0.5.
+            DamageAmount = DamageAmount + Mathf.Clamp(Col.relativeVelocity.magnitude, 30f, 75f) * (Col.gameObject.CompareTag("Player") == true ? VehicleManager.Instance.GetActiveVehicle().Strength + 0.5f : 1f);
         }
     }
 

@@ -297,7 +297,7 @@ public class BikeSelectionHandler : MonoBehaviour
 		// reads as free.
 		if (SaveDataManager.Instance.PlayerVehicleData[ActiveSelectedID].IsDestroyed)
 		{
-			int VehicleCost = ActiveVehicle.RepairCost;
+			int VehicleCost = Mathf.RoundToInt(ActiveVehicle.RepairCost * Mathf.InverseLerp(1f, -0.5f, SaveDataManager.Instance.PlayerVehicleData[ActiveSelectedID].VehicleDamage.Engine));
 			bool HasEnoughMoney = PlayerManager.Instance.GetPlayerCash() >= VehicleCost;
 			BikeDescription.text = "车辆被毁!\n维修费用： [FFFF00]" + (HasEnoughMoney ? VehicleCost + " 钱" : "免费") + "!";
 		}

@@ -414,7 +414,7 @@ public class ButtonHandler : MonoBehaviour
 
 					if (SaveDataManager.Instance.PlayerVehicleData[BikeSelectionHandler.Instance.ActiveSelectedID].IsDestroyed) {
 						//Cost for vehicle to be repaired
-						int cashRequired = VehicleManager.Instance.Vehicles[BikeSelectionHandler.Instance.ActiveSelectedID].RepairCost;
+						int cashRequired = Mathf.RoundToInt(VehicleManager.Instance.Vehicles[BikeSelectionHandler.Instance.ActiveSelectedID].RepairCost * Mathf.InverseLerp(1f, -0.5f, SaveDataManager.Instance.PlayerVehicleData[BikeSelectionHandler.Instance.ActiveSelectedID].VehicleDamage.Engine));
 						
 						// An equal balance counts as affordable. When cash falls short the same
 						// repair callback runs anyway, so the vehicle is never left destroyed and

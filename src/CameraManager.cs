@@ -82,7 +82,7 @@ public class CameraManager : MonoBehaviour
     {
         // Keeps the first registered instance; a later Awake on another copy leaves Instance
         // pointing at the first one.
-        Instance = Instance ?? this;
+        Instance = Instance == null ? this : Instance;
 
         MainCameraWaterDetectionHandler = MainCamera.GetComponent<WaterDetectionHandler>();
 

@@ -1021,7 +1021,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 				// Vector3.Angle is 0–180. Hits on the left (x < 0) become 180–360 by |angle -
 				// 360|, which gives a full clockwise heading from the car's front.
-				float HitAngle = Vector3.Angle(PlayerTransform.transform.forward, localHit);
+				float HitAngle = Vector3.Angle(Vector3.forward, localHit);
 
 				if (localHit.x < 0f)
 				{

@@ -1182,11 +1182,12 @@ public class GameManager : MonoBehaviour
     public void CloseBikeSelectAction()
     {
         SoundManager.Instance.FadeOutAudio(SoundManager.SoundList.ShopMusic, true);
+        // Closing drops the browsed car, so the next EnterGame drives the active one again.
+        BikeSelectionHandler.Instance.SetActiveSelected(VehicleManager.Instance.ActiveVehicleId);
         // The menu is only skipped and play resumed when coming from the game with an intact
         // active vehicle. Otherwise the player returns to the main menu.
         if (ReturnToGameFromBikeSelect && !SaveDataManager.Instance.PlayerVehicleData[VehicleManager.Instance.ActiveVehicleId].IsDestroyed)
         {
-            BikeSelectionHandler.Instance.SetActiveSelected(VehicleManager.Instance.ActiveVehicleId);
             Instance.EnterGame();
         }
         else
@@ -1296,7 +1297,7 @@ public class GameManager : MonoBehaviour
         TimeSinceLevelEnter = 0;
 
         // Make sure the vehicle is selected and spawn in
-        VehicleManager.Instance.OnVehicleChanged(BikeSelectionHandler.Instance.ActiveSelectedID,true,true);
+        VehicleManager.Instance.OnVehicleChanged(BikeSelectionHandler.Instance != null ? BikeSelectionHandler.Instance.ActiveSelectedID : VehicleManager.Instance.ActiveVehicleId,true,true);
 
         yield return null;
 
@@ -1749,7 +1750,7 @@ public class GameManager : MonoBehaviour
                 // The explosion is taken into the car's local space to find its direction relative
                 // to the car.
                 Vector3 Relative = CurrentTransform.InverseTransformPoint(Pos);
-                float DamageDegree = Vector3.Angle(CurrentTransform.forward, Relative);
+                float DamageDegree = Vector3.Angle(Vector3.forward, Relative);
 
                 // Vector3.Angle only returns 0 to 180 degrees. For hits on the left (negative
                 // local x), the value is mirrored to 360 minus the angle, so a hit at 90 degrees

@@ -673,7 +673,7 @@ public class InputManager : MonoBehaviour
     public bool GetMenuConfirm()
     {
         //Read in all analog and digital input that suits this event
-        bool Confirmed = (GetControllerInputValue("btn_start") > 0 || GetControllerInputValue("btn_bottom") > 0 || GetKey((KeyCode)10));
+        bool Confirmed = (GetControllerInputValue("btn_start") > 0 || GetControllerInputValue("btn_bottom") > 0 || GetKey(KeyCode.Return));
 
         // True only on the frame the state goes from released to pressed. The stored state is
         // shared, so if two callers poll in one frame, only the first sees true.

@@ -98,7 +98,7 @@ public class MessagePopupManager : MonoBehaviour
         // Y may be null; the click handlers skip a null callback and still close the popup.
         StoredYesFunction = Y;
 
-        ClickBlockTimeRemaining = 0.0f;
+        ClickBlockTimeRemaining = ClickBlockTime;
         if (ClickBlockTimeRemaining > 0.0f)
         {
             ClickBlockWidget.cachedGameObject.SetActive(true);
@@ -129,7 +129,7 @@ public class MessagePopupManager : MonoBehaviour
         StoredYesFunction = Y;
         StoredNoFunction = N;
 
-        ClickBlockTimeRemaining = 0.0f;
+        ClickBlockTimeRemaining = ClickBlockTime;
         if (ClickBlockTimeRemaining > 0.0f)
         {
             ClickBlockWidget.cachedGameObject.SetActive(true);

@@ -167,7 +167,7 @@ public class PlayerHandler : MonoBehaviour {
                 HeadbobRise = true;
                 HeadbobVal = -0.5f;
                 if(!IsInWater) {
-                    PlayerManager.Instance.OnFootstepCompleted(LayerMask.LayerToName(GroundHit.collider.gameObject.layer));
+                    if(GroundHit.collider != null) PlayerManager.Instance.OnFootstepCompleted(LayerMask.LayerToName(GroundHit.collider.gameObject.layer));
                 } else if(IsUnderWater) {
                     PlayerManager.Instance.OnUnderwaterMovementCompleted();
                 } else {
@@ -207,13 +207,13 @@ public class PlayerHandler : MonoBehaviour {
         Vector2 Result = Vector2.zero;
         for(int i = 0; i < EnemyIDs.Count; i++) {
             EnemyCharacterHandler Handle = EnemyCharacterManager.Instance.CurrentActiveEnemies[EnemyIDs[i]].GetComponent<EnemyCharacterHandler>();
-            Vector2 EnemyPos = CameraManager.Instance.MainCamera.WorldToScreenPoint(Handle.transform.position + Vector3.up * 1.5f);
+            Vector3 EnemyPos = CameraManager.Instance.MainCamera.WorldToScreenPoint(Handle.transform.position + Vector3.up * 1.5f);
             Vector2 ScreenPos = CameraManager.Instance.MainUICamera.WorldToScreenPoint(CameraManager.Instance.CrosshairWidget.cachedTransform.position);
             float Distance = Vector2.Distance(ScreenPos, EnemyPos);
-            // Picks the enemy whose point 1.5 above its pivot is nearest the crosshair, within 50
-            // px.
-            if(Distance <= 50f && Distance < LastDistance) {
-                Result = EnemyPos - ScreenPos;
+            // Picks the enemy in front of the camera whose point 1.5 above its pivot is nearest the
+            // crosshair, within 50 px.
+            if(Distance <= 50f && Distance < LastDistance && EnemyPos.z > 0f) {
+                Result = (Vector2)EnemyPos - ScreenPos;
                 LastDistance = Distance;
             }
         }

@@ -222,7 +222,7 @@ public class PlayerManager : MonoBehaviour
 
 
       // Either the on-screen button or the controller's bottom button counts as holding attack.
-      if (IsAttackButtonDown || (InputManager.Instance.IsControllerInUse() && InputManager.Instance.GetBottomButton()))
+      if (IsAttackButtonDown || (InputManager.Instance.IsControllerInUse() && InputManager.Instance.GetControllerInputValue("btn_bottom") > 0))
       {
         // The first held frame resets the warm-up timer and plays the spin-up sound. Later held
         // frames only add to the timer.
@@ -679,6 +679,8 @@ public class PlayerManager : MonoBehaviour
       {
         // The count goes down even for weapons that never use ammo.
         ActiveWeapon.RemainingReloadsAvailable--;
+        SaveDataManager.Instance.PlayerWeaponData[ActiveWeapon.RefId].RemainingReloadsAvailable = ActiveWeapon.RemainingReloadsAvailable;
+        SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_WeaponData);
       }
     }
     else
@@ -686,6 +688,8 @@ public class PlayerManager : MonoBehaviour
       // Running out of bought reloads takes the weapon away, and the player must buy it again. The
       // player is then switched to RefId 0.
       ActiveWeapon.IsOwned = false;
+      SaveDataManager.Instance.PlayerWeaponData[ActiveWeapon.RefId].WeaponPurchased = false;
+      SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_WeaponData);
       IngameMessageManager.Instance.ShowMessage("离开 " + ActiveWeapon.Name + "s!", 4f, 0.5f, true);
       EquipWeapon(0, true);
     }
@@ -863,7 +867,7 @@ public class PlayerManager : MonoBehaviour
           // Vector3.Angle gives 0 to 180 degrees. Hits on the left side (x < 0) are mapped to 360
           // minus the angle, so a hit at 90 degrees on the left becomes 270, giving a full 0 to
           // 360 bearing.
-          float RelRot = Vector3.Angle(ContainerTransform.forward, RelPos);
+          float RelRot = Vector3.Angle(Vector3.forward, RelPos);
           if (RelPos.x < 0.0f)
           {
             RelRot -= 360.0f;

@@ -413,8 +413,8 @@ public class PoliceMissionManager:MonoBehaviour {
 								}
 
 								// Arrival is measured in full 3D distance, so 30 units includes
-								// height difference.
-								if(TargetDistance<=30.0f)
+								// height difference; only while driving, as on foot it is the car's.
+								if(TargetDistance<=30.0f && GameManager.Instance.IsInVehicleMode)
 								{
 									JobState = 2;
 

@@ -70,7 +70,7 @@ public class ToggleButtonHandler : MonoBehaviour
                 break;
             case ToggleAction.FastGraphics:
                 // Graphics mode is not changed on click; it changes only in the confirm callbacks,
-                // so the redraw at the end still shows the old state.
+                // which redraw the checkbox.
                 if (SaveDataManager.Instance.PlayerAnalytics.FastGraphicsMode)
                 {
                     MessagePopupManager.Instance.ShowMessage("禁用快速图形模式？", "这可能需要几秒钟，是否确实要继续？",
@@ -96,6 +96,7 @@ public class ToggleButtonHandler : MonoBehaviour
 
         // Camera is refreshed after the flag is stored so it picks up the new mode.
         CameraManager.Instance.RefreshCameraMode();
+        UpdateCheckboxState();
 
         MessagePopupManager.Instance.ShowMessage("快速图形模式启用！", "快速图形模式降低游戏质量，提高性能。建议禁用此选项，除非游戏运行缓慢！");
     }
@@ -114,6 +115,7 @@ public class ToggleButtonHandler : MonoBehaviour
         SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_Analytics);
 
         CameraManager.Instance.RefreshCameraMode();
+        UpdateCheckboxState();
     }
 
     public void DenyFastGraphicsDisable()

@@ -13,7 +13,7 @@ public class UnfreezeManager : MonoBehaviour
     public int RigidbodiesToUpdatePerFrame = 20;
 
     private int RigidbodyCachedCount;
-    private int UpdateProgress = 1;
+    private int UpdateProgress = 0;
 
     void Awake()
     {
@@ -51,12 +51,9 @@ public class UnfreezeManager : MonoBehaviour
         Vector3 CameraPosition = CameraManager.Instance.MainCamera.transform.position;
 
         // Determine if we want to wrap back around
-        if ( UpdateProgress * RigidbodiesToUpdatePerFrame >= RigidbodyCachedCount - RigidbodiesToUpdatePerFrame )
+        if ( UpdateProgress * RigidbodiesToUpdatePerFrame >= RigidbodyCachedCount )
         {
-            // Resets to batch 1, not 0, so the first batch of entries is never visited after
-            // wrapping. The trailing partial batch can also be skipped, e.g. 50 props at 20 per
-            // frame only ever check indices 20-39.
-            UpdateProgress = 1;
+            UpdateProgress = 0;
         }
 
         // Only update a few rigidbodies per update loop to increase performance

@@ -157,11 +157,11 @@ public class VehicleManager : MonoBehaviour
 		if (!ActiveVehicleSave.IsDestroyed)
 		{
 			// Handle overheating
-			PlayerVehicleStatus.EngineTemperature -= ((PlayerVehicleStatus.Radiator * 10f) * Time.deltaTime) + (PlayerVehicleStatus.Hyrolock <= 0f ? 0f : 0.5f);
+			PlayerVehicleStatus.EngineTemperature -= ((PlayerVehicleStatus.Radiator * 10f) + (PlayerVehicleStatus.Hyrolock <= 0f ? 0f : 0.5f)) * Time.deltaTime;
 			// A healthy radiator (1) removes 10 per second. Driving adds heat from -7 per second
-			// when stopped up to +5 per second at raw max speed. Any hydrolock takes a flat 0.5
-			// per frame, not scaled by time. Temperature is kept between 0 and 150.
-			PlayerVehicleStatus.EngineTemperature += Mathf.Lerp(-7f, 5f, (ActiveVehicle.CarScript.GetSpeed() / ActiveVehicle.CarScript.GetRawMaxSpeed())) * Time.deltaTime;
+			// when stopped up to +5 per second at max speed. Any hydrolock takes another 0.5 per
+			// second. Temperature is kept between 0 and 150.
+			PlayerVehicleStatus.EngineTemperature += Mathf.Lerp(-7f, 5f, (ActiveVehicle.CarScript.GetSpeed() / ActiveVehicle.CarScript.GetMaxSpeed())) * Time.deltaTime;
 			PlayerVehicleStatus.EngineTemperature = Mathf.Clamp(PlayerVehicleStatus.EngineTemperature, 0f, 150f);
 
 			if (PlayerVehicleStatus.EngineTemperature >= 100f)
@@ -774,7 +774,7 @@ public class VehicleManager : MonoBehaviour
 				// The speedometer redraws every other frame.
 				if (FramesSinceLastFlush % 2 == 0 && GameManager.Instance.IsInVehicleMode)
 				{
-					float MaxSpeed = ActiveVehicle.CarScript.GetRawMaxSpeed();
+					float MaxSpeed = ActiveVehicle.CarScript.GetMaxSpeed();
 
 					UpdateSpeedLabel(Speed.ToString("F0"));
 					UpdateSpeedBar(Speed, MaxSpeed);
@@ -1426,9 +1426,8 @@ public class VehicleManager : MonoBehaviour
 
 	/// <summary>
 	/// The cost scales with how low the engine is: engine 1 costs nothing, 0.25 costs half of
-	/// RepairCost, and -0.5 or lower costs the full amount. The engine value comes from the active
-	/// vehicle, even when another id is being repaired. If the player cannot pay, the repair still
-	/// happens without charging.
+	/// RepairCost, and -0.5 or lower costs the full amount. If the player cannot pay, the repair
+	/// still happens without charging.
 	/// </summary>
 	public void RepairVehicle(int VehicleId, bool ChargeMoney = true)
 	{
@@ -1436,7 +1435,7 @@ public class VehicleManager : MonoBehaviour
 
 		if (ChargeMoney)
 		{
-			int ActualRepairCost = Mathf.RoundToInt(VehicleToRepair.RepairCost * Mathf.InverseLerp(1f, -0.5f, GetActiveVehicleSaveData().VehicleDamage.Engine));
+			int ActualRepairCost = Mathf.RoundToInt(VehicleToRepair.RepairCost * Mathf.InverseLerp(1f, -0.5f, SaveDataManager.Instance.PlayerVehicleData[VehicleId].VehicleDamage.Engine));
 
 			if (PlayerManager.Instance.GetPlayerCash() >= ActualRepairCost)
 			{
@@ -1485,15 +1484,14 @@ public class VehicleManager : MonoBehaviour
 		VehicleStore ActiveVehicleSave = SaveDataManager.Instance.PlayerVehicleData[VehicleId];
 
 		ActiveVehicleSave.IsDestroyed = false;
-		// A fresh status object resets every part, the temperature and the hydrolock, but it is
-		// replaced before ClearVehicleDamage runs below.
+		// A fresh status object resets every part, the temperature and the hydrolock.
 		ActiveVehicleSave.VehicleDamage = new VehicleStatusData();
 
 		// We also need to worry about the visuals (so the mesh gets reverted)
 		if (VehicleToRepair.CarScript != null)
 		{
 			VehicleToRepair.CarScript.RepairVehicle();
-			ClearVehicleDamage();
+			ClearVehicleDamage(VehicleId);
 		}
 
 		// Clean up any bullet holes!
@@ -1787,11 +1785,11 @@ public class VehicleManager : MonoBehaviour
 	/// Stops any pass in progress and drops queued hits first, so a pass started earlier cannot
 	/// write old deformation back into the cleared lists.
 	/// </summary>
-	public void ClearVehicleDamage()
+	public void ClearVehicleDamage(int VehicleId)
 	{
 		ForceCancelVehicleDamageRecord();
 
-		VehicleStatusData StatusData = GetActiveVehicleSaveData().VehicleDamage;
+		VehicleStatusData StatusData = SaveDataManager.Instance.PlayerVehicleData[VehicleId].VehicleDamage;
 
 		StatusData.EVPMainMeshId.Clear();
 		StatusData.EVPMainMeshDamageX.Clear();

@@ -47,7 +47,7 @@ public class StoreTests
         int cash = PlayerManager.Instance.GetPlayerCash();
 
         AndroidJavaObject.CompleteNextRewardVideo(1000f);
-        host.Run("tap PopupMessageOkButton", "tap CoinScreenOpen", "tap PopupMessageOkButton");
+        host.Run("tap PopupMessageOkButton", "tap CoinScreenOpen", "wait 1", "tap PopupMessageOkButton");
         AndroidJavaObject.CompleteNextRewardVideo(1000f);
         Assert.Contains("+750", host.Run("tap CoinScreenOpen", "show"));
         Assert.Equal(cash + 1750, PlayerManager.Instance.GetPlayerCash());

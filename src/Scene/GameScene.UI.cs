@@ -48,6 +48,8 @@ public static partial class GameScene
         foreach (var action in new[] { BT.DebugGetMoreMoney, BT.DebugPromptMission, BT.DebugCompleteMission, BT.DebugNukeDataAndPurchases })
             Button(action, debugButtons);
         Game.DebugButtons.Add(debugButtons);
+        // The log overlay stays hidden until its tap pattern
+        Make<DebugLogger>("DebugLogger").Settings = new LoggerSettings { StartHidden = true };
         Game.RightHandedObjects.Add(Obj("RightHandedLayout", ingame));
         Game.LeftHandedObjects.Add(Obj("LeftHandedLayout", ingame, false));
         Game.ControllerInputDisableObjects.Add(Obj("TouchOnlyUI", ingame));
@@ -107,12 +109,14 @@ public static partial class GameScene
             toggle.CheckCrossSprite = Make<UISprite>("CheckCross", toggle.gameObject);
             toggle.gameObject.AddComponent<BoxCollider>();
         }
-        Button(BT.ToggleHandedMode, options);
+        var handed = Button(BT.ToggleHandedMode, options);
         Game.HandedModeLabel = Label("HandedModeLabel", options);
         var sensitivity = Make<SensitivityBarHandler>("SensitivityBar", options);
         sensitivity.InnerBar = Make<UIWidget>("InnerBar", sensitivity.gameObject);
         sensitivity.gameObject.AddComponent<BoxCollider>();
-        Button(BT.OptionsBack, options);
+        // The controller's rows: handed mode, the sensitivity bar (turned by the stick), back
+        Highlight(options, ST.Options, handed, Button(BT.OptionsBack, options)).Buttons.Insert(1,
+            new ScreenButtons { ButtonSprite = sensitivity.gameObject.AddComponent<UISprite>(), IsTurnSensitivity = true });
 
         // The popup
         Popup.Container = Obj("Container", Popup.gameObject, false);
@@ -125,8 +129,14 @@ public static partial class GameScene
         Popup.YesLabel = Label("YesLabel", Popup.YesContainer);
         Popup.NoLabel = Label("NoLabel", Popup.NoContainer);
         Popup.OkLabel = Label("OkLabel", Popup.OkContainer);
+        // Drawn over the popup's buttons, it catches taps while it shows
         Popup.ClickBlockWidget = Make<UIWidget>("ClickBlock", Popup.Container, false);
-        Popup.ClickBlockTween = Popup.ClickBlockWidget.gameObject.AddComponent<TweenAlpha>();
+        Popup.ClickBlockWidget.depth = 10;
+        Popup.ClickBlockWidget.gameObject.AddComponent<BoxCollider>();
+        var fade = Popup.ClickBlockWidget.gameObject.AddComponent<TweenAlpha>();
+        fade.to = 0f;
+        fade.duration = 0.25f;
+        Popup.ClickBlockTween = fade;
         Highlight(Popup.Container, ST.Unknown, Popup.YesContainer.GetComponent<ButtonHandler>(), Popup.NoContainer.GetComponent<ButtonHandler>())
             .IsPopupMessage = true;
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using UnityEngine;
 using UnityEngine.Audio;
@@ -58,11 +59,13 @@ public static partial class GameScene
 
     static KeyCode[] Keys(params KeyCode[] keys) { return keys; }
 
-    // One entry of the input map: the keyboard's keys, and the same controller mapping for every controller family.
+    // One entry of the input map: the keyboard's keys, and the same controller mapping for every controller family
+    // (a keyboard listed as a controller, or an unknown one, uses the Default columns: the pad's keys and the keyboard's).
     static void Map(string refName, IT type, KeyCode[] keyboard, KeyCode[] controller, string axis = null)
     {
         var axes = axis == null ? new string[0] : new[] { axis };
         var padType = axis == null ? IT.Key : IT.Axis;
+        var both = axis == null ? controller.Concat(keyboard).ToArray() : new KeyCode[0];
         Inputs.ButtonMap.Add(new ButtonMapping
         {
             RefName = refName,
@@ -71,7 +74,7 @@ public static partial class GameScene
             SonyInputType = padType, SonyKeyName = controller ?? new KeyCode[0], SonyAxisName = axes,
             Sony_DS3InputType = padType, Sony_DS3KeyName = controller ?? new KeyCode[0], Sony_DS3AxisName = axes,
             AmazonInputType = padType, AmazonKeyName = controller ?? new KeyCode[0], AmazonAxisName = axes,
-            DefaultInputType = padType, DefaultKeyName = controller ?? new KeyCode[0], DefaultAxisName = axes,
+            DefaultInputType = padType, DefaultKeyName = both, DefaultAxisName = axes,
         });
     }
 }

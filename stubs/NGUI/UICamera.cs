@@ -8,6 +8,8 @@
 //   UICamera.Drag(go, delta)    OnPress(true) unless held, OnDragStart (first drag of the touch), OnDrag(delta),
 //                               then, unless held, OnDragEnd and OnPress(false); lastEventPosition moves by delta.
 //   UICamera.Scroll(go, delta)  OnScroll(delta).
+// Every UI object sits at one point here, so, as NGUI's topmost collider catches a touch, an active widget with a
+// collider drawn above go (a greater depth, e.g. a popup's click blocker) takes a tap, press or drag meant for go.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,8 +48,18 @@ public class UICamera : MonoBehaviour
         return currentTouch;
     }
 
+    static GameObject Hit(GameObject go)
+    {
+        UIWidget Widget = go.GetComponent<UIWidget>();
+        int Depth = Widget != null ? Widget.depth : 0;
+        foreach (UIWidget Other in FindObjectsOfType<UIWidget>())
+            if (Other.depth > Depth && Other.enabled && Other.GetComponent<Collider>() != null) { Depth = Other.depth; go = Other.gameObject; }
+        return go;
+    }
+
     public static void Press(GameObject go, bool pressed)
     {
+        go = Hit(go);
         MouseOrTouch t = Touch(go);
         if (pressed)
         {
@@ -65,6 +77,7 @@ public class UICamera : MonoBehaviour
 
     public static void Tap(GameObject go)
     {
+        go = Hit(go);
         Press(go, true);
         Press(go, false);
         if (currentTouch.clickNotification == ClickNotification.None) return;
@@ -78,6 +91,7 @@ public class UICamera : MonoBehaviour
 
     public static void Drag(GameObject go, Vector2 delta)
     {
+        go = Hit(go);
         bool Held = activeTouches.Exists(t => t.current == go);
         if (!Held) Press(go, true);
 

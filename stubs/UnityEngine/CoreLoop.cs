@@ -28,6 +28,7 @@ namespace UnityEngine
             Time.Reset(); FixedAccumulator = 0f;
             Application.QuitRequested = false;
             PlayerPrefs.Reload();
+            Input.Reset();
             Loading++;
             try { build(); } finally { Loading--; }
             var awake = Behaviours.Where(b => b.gameObject != null && b.gameObject.activeInHierarchy && !b.Awoken).ToList();

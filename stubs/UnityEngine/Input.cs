@@ -67,6 +67,13 @@ namespace UnityEngine
         public static void SetJoystickNames(string[] names) { Joysticks = names; }
         public static void SetAcceleration(Vector3 value) { acceleration = value; }
         public static void EndFrame() { Down.Clear(); Up.Clear(); }
+        // A new scene load starts with nothing held.
+        public static void Reset()
+        {
+            Held.Clear(); Down.Clear(); Up.Clear(); Axes.Clear();
+            Touches = new Touch[0]; Joysticks = new string[0];
+            acceleration = Vector3.zero; mousePosition = Vector3.zero;
+        }
 
         public static bool GetKey(KeyCode key) { return Held.Contains(Id(key)); }
         public static bool GetKeyDown(KeyCode key) { return Down.Contains(Id(key)); }
