@@ -47,11 +47,12 @@ public class GameHost
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-    // The active button whose action, toggle action or object name is the name given.
+    // The active button whose action, toggle action or object name is the name given; a weapon cell by its name.
     public static GameObject Target(string name)
     {
         var found = UnityEngine.Object.FindObjectsOfType<ButtonHandler>().Where(b => b.ButtonActionType.ToString() == name).Select(b => b.gameObject)
             .Concat(UnityEngine.Object.FindObjectsOfType<ToggleButtonHandler>().Where(b => b.ButtonAction.ToString() == name).Select(b => b.gameObject))
+            .Concat(UnityEngine.Object.FindObjectsOfType<WeaponIconHandler>().Where(w => w.Name != null && w.Name.text == name).Select(w => w.gameObject))
             .FirstOrDefault() ?? GameObject.Find(name);
         if (found == null) throw new ArgumentException("no active button or object named " + name);
         return found;

@@ -57,10 +57,9 @@ public class Bezier
         Vector3[] TotalAccuracy = new Vector3[Accuracy];
         float TotalDistance = 0f;
 
-        // The samples stop at (Accuracy-1)/Accuracy, so the final stretch up to t=1 is left out;
-        // with Accuracy 10 the length is measured only up to t=0.9.
+        // The samples run from t=0 to t=1.
         for(int i = 0; i < Accuracy; i++) {
-            TotalAccuracy[i] = GetPoint(p0, p1, p2, (float)i / Accuracy);
+            TotalAccuracy[i] = GetPoint(p0, p1, p2, (float)i / (Accuracy - 1));
 
             if(i > 0)
                 TotalDistance = TotalDistance + Vector3.Distance(TotalAccuracy[i - 1], TotalAccuracy[i]);
@@ -80,7 +79,7 @@ public class Bezier
         float TotalDistance = 0f;
 
         for (int i = 0; i < Accuracy; i++) {
-            TotalAccuracy[i] = GetPoint(p0, p1, p2, p3, (float)i / Accuracy);
+            TotalAccuracy[i] = GetPoint(p0, p1, p2, p3, (float)i / (Accuracy - 1));
 
             if (i > 0)
                 TotalDistance = TotalDistance + Vector3.Distance(TotalAccuracy[i - 1], TotalAccuracy[i]);

@@ -224,15 +224,15 @@ public class PoliceMissionManager:MonoBehaviour {
 					{
 						UpdateAIActions(ActiveEnemyIds);
 					}
-					else
+					else if(JobState==3)
 					{	
                         //Go to next wave
                         ActiveWaveId++;
 
                         DoFlashGPSArrow();
-						// An escort wave being cleared returns the job to the follow-the-vehicle
-						// state (2), which will re-enter state 3 when the escorted car nears the
-						// next wave's GPS point.
+						// An escort wave cleared while the car waits at it (state 3) returns the
+						// job to the follow-the-vehicle state (2), which will re-enter state 3
+						// when the escorted car nears the next wave's GPS point.
 						JobState = 2;
                     }
 					break;
@@ -2148,6 +2148,8 @@ public class PoliceMissionManager:MonoBehaviour {
 		}
 
 		SaveDataManager.Instance.PlayerAnalytics.TotalJobsCompleted = TotalJobsCompleted;
+		// The pay above refreshed the jobs-done label before the count was stored.
+		PlayerManager.Instance.UpdateJobsCompletedLabels();
 
 		if(SaveDataManager.Instance.PlayerAnalytics.ForceStarterMission)
 		{

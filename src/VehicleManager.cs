@@ -319,7 +319,7 @@ public class VehicleManager : MonoBehaviour
 			}
 			else if (PlayerVehicleStatus.Hyrolock > 0f)
 			{
-				IngameMessageManager.Instance.ShowMessage("车辆加氢！ (" + Mathf.RoundToInt(PlayerVehicleStatus.Hyrolock * 100) + "%)\n[c]立即出水！[/c]", 0.5f, 0f);
+				IngameMessageManager.Instance.ShowMessage("车辆加氢！ (" + Mathf.RoundToInt(PlayerVehicleStatus.Hyrolock * 100) + "%)\n[c]立即出水！[/c]", 0.5f, 0f, true);
 				PlayerVehicleStatus.Hyrolock = (PlayerVehicleStatus.Hyrolock - Time.deltaTime * 0.25f) > 0f ? PlayerVehicleStatus.Hyrolock - Time.deltaTime * 0.25f : 0f;
 			}
 		}

@@ -47,6 +47,7 @@ public class ControlsTests
     {
         var host = InGame();
         var camera = CameraManager.Instance;
+        // After the welcome message, each angle shows its own
         Assert.Contains("第一人称照相机", host.Run("wait 7", "tap NextCameraAngle", "wait 0.3", "show"));
         Assert.Equal(1, PlayerPrefs.GetInt("CameraAngle"));
         Assert.Equal(VehicleManager.Instance.GetActiveVehicle().Camera1stPersonTransform.position, camera.MainCamera.transform.position);

@@ -110,6 +110,45 @@ public class MissionTests
     }
 
     [Fact]
+    public void ExploreLabel()
+    {
+        var host = Job(MT.Shootout_NoHostages);
+        Out.WriteLine(host.Run("tap AcceptMission", "wait 2", "tap DebugCompleteMission", "wait 1", "tap PopupMessageOkButton", "wait 1", "tap ShowBikeSelect", "wait 1", "tap PopupMessageYesButton", "wait 2", "show"));
+    }
+
+    [Fact]
+    public void ExploreFail()
+    {
+        var host = Job(MT.Shootout_Hostages);
+        Out.WriteLine(host.Run("tap AcceptMission", "wait 1", "show", "wait 40", "show"));
+        Out.WriteLine($"job={PoliceMissionManager.Instance.JobState} failed={PoliceMissionManager.Instance.TotalJobsFailed} inMission={PoliceMissionManager.Instance.IsInMission}");
+        host = Job(MT.Escort_Car);
+        host.Run("tap AcceptMission", "wait 1");
+        var van = PoliceMissionManager.Instance.EscortMissionData[0].SpawnedAIVehicle.transform;
+        Car(van.position + new Vector3(0, 0, -20), 0);
+        host.Run("wait 1", "tap ExitVehicle", "wait 1");
+        GameManager.Instance.UseAimAssist = false;
+        for (int i = 0; i < 10 && PoliceMissionManager.Instance.IsInMission; i++) Shoot(host, van, 1.0f);
+        Out.WriteLine(host.Run("show"));
+        Out.WriteLine($"job={PoliceMissionManager.Instance.JobState} failed={PoliceMissionManager.Instance.TotalJobsFailed} tut={SaveDataManager.Instance.PlayerAnalytics.DoShowInitialTutorial}");
+        host = Job(MT.CarChase_Car);
+        host.Run("tap AcceptMission", "wait 1");
+        for (int i = 0; i < 60 && PoliceMissionManager.Instance.IsInMission; i++) { VehicleManager.Instance.DamageVehicle(0, 0.2f); host.Run("wait 0.2"); }
+        Out.WriteLine(host.Run("wait 1", "show"));
+        Out.WriteLine($"job={PoliceMissionManager.Instance.JobState} failed={PoliceMissionManager.Instance.TotalJobsFailed} ai={PoliceMissionManager.Instance.ChaseMissionData[1].SpawnedAIVehicle == null}");
+    }
+
+    [Fact]
+    public void ExploreDrag()
+    {
+        var host = TestGame.Fresh();
+        host.Run("tap StartGameMap2", "wait 4", "tap SelectJoystickControls", "wait 1", "tap ExitVehicle", "wait 1");
+        Out.WriteLine($"yaw={PlayerHandler.Instance.transform.eulerAngles}");
+        foreach (var d in new[] { "drag DragArea 100 0", "drag DragArea 1000 0", "drag DragArea 0 100" }) { host.Run(d, "wait 0.5"); Out.WriteLine($"{d} yaw={PlayerHandler.Instance.transform.eulerAngles}"); }
+        host.Run("key D down", "wait 1", "key D up"); Out.WriteLine($"keyD yaw={PlayerHandler.Instance.transform.eulerAngles} p={PlayerHandler.Instance.GetPosition()}");
+    }
+
+    [Fact]
     public void ExploreExit()
     {
         var host = Job(MT.Shootout_NoHostages);
@@ -149,15 +188,14 @@ public class MissionTests
         FuelManager.Instance.MaxHealthFreeplay = 100000; GameManager.Instance.UseAimAssist = false;
         var van = pm.EscortMissionData[0].SpawnedAIVehicle.transform;
         var nav = van.GetComponent<AINavAgent>();
-        Car(van.position + new Vector3(0, 0, 20), 180);
+        Car(van.position + new Vector3(0, 0, -20), 0);
         for (int s = 0; s < 15 && pm.JobState != 3; s++) { host.Run("wait 1"); Out.WriteLine($"t={s} job={pm.JobState} van={van.position} dmg={nav.DamageAmount}"); }
-        Car(pm.EscortMissionData[0].WaveData[0].GPSTransform.position + new Vector3(0, 0, 15), 180);
+        Car(pm.EscortMissionData[0].WaveData[0].GPSTransform.position + new Vector3(15, 0, -15), 0);
         host.Run("wait 1", "tap ExitVehicle", "wait 1");
         ClearWave(host, Out);
         host.Run("tap EnterVehicle", "wait 1");
-        for (int s = 0; s < 300 && pm.JobState != 3; s++) { host.Run("wait 0.0166"); if (!nav.Grounded) { var g = GameObject.Find("GroundSouth"); Physics.Raycast(van.position + Vector3.up, Vector3.down, out RaycastHit hh, 5); Out.WriteLine($"ground active={g?.activeInHierarchy} map={GameManager.Instance.ActiveMapID} hit={hh.collider?.name} m0={GameManager.Instance.MapObjects[0].activeSelf} m1={GameManager.Instance.MapObjects[1].activeSelf}"); break; }
-                if (s < 0) Out.WriteLine($"f={s} job={pm.JobState} wave={pm.ActiveWaveId} van={van.position} rot={van.eulerAngles} vel={van.GetComponent<Rigidbody>().velocity} dmg={nav.DamageAmount} grounded={nav.Grounded} car={CarT.position}"); }
-        Car(pm.EscortMissionData[0].WaveData[1].GPSTransform.position + new Vector3(10, 0, 10), 180);
+        for (int s = 0; s < 300 && pm.JobState != 3; s++) { host.Run("wait 0.0166"); if (s % 60 == 0) Out.WriteLine($"f={s} job={pm.JobState} wave={pm.ActiveWaveId} van={van.position} rot={van.eulerAngles} vel={van.GetComponent<Rigidbody>().velocity} dmg={nav.DamageAmount} grounded={nav.Grounded} car={CarT.position}"); }
+        Car(pm.EscortMissionData[0].WaveData[1].GPSTransform.position + new Vector3(15, 0, -10), 0);
         host.Run("wait 1", "tap ExitVehicle", "wait 1");
         ClearWave(host, Out);
         host.Run("tap EnterVehicle", "wait 1");

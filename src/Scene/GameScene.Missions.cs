@@ -9,7 +9,8 @@ using MT = PoliceMissionManager.MissionTypes;
 /// <summary>
 /// The police jobs: the mission UI (prompt, timer, arrow, brief, counters, tutorials), one job of each type with its
 /// points, waves and spawns, and the templates the jobs clone (enemy, hostage, enemy vehicle, tracer, the chase car,
-/// the chase bike and the escorted car). The jobs lie on the ground south of the water, around the main spawn.
+/// the chase bike and the escorted car). The jobs lie on the ground round the main spawn: west of the traffic's loops,
+/// or inside them.
 /// </summary>
 public static partial class GameScene
 {
@@ -109,24 +110,24 @@ public static partial class GameScene
         });
 
         // The chases: the suspect drives a loop until stopped
-        var bike = MisCar("ChaseBikeTemplate", templates, -60, 20, -90, "AIBike", false, 30f, -150, 20, -150, -150, -300, -150, -300, 20);
+        var bike = MisCar("ChaseBikeTemplate", templates, -100, 30, 0, "AIBike", false, 30f, -100, 150, -140, 250, -40, 270, -60, 150);
         var rider = MisBox("Rider", bike.gameObject, new Vector3(0f, 1.7f, 0f), new Vector3(0.6f, 0.8f, 0.6f), "AIBikeRider", "EnemyVehicle");
         var bikeAnimation = bike.gameObject.AddComponent<AIBikeAnimation>();
         bikeAnimation.BikeScript = bike;
         bikeAnimation.Rider = rider.gameObject;
         pm.ChaseMissionData.Add(new ChaseMissionEventData { AIVehicleTemplate = bike.gameObject, MissionMessages = new List<string> { "Stop the speeding biker!", "Arrest the rider: use your handcuffs!" } });
-        var car = MisCar("ChaseCarTemplate", templates, 60, 30, 90, "PlayerWontFallOff", true, 35f, 150, 30, 150, -150, 250, -150, 250, 30);
+        var car = MisCar("ChaseCarTemplate", templates, 60, 30, 90, "PlayerWontFallOff", true, 35f, 150, 30, 150, -120, 250, -120, 250, 30);
         pm.ChaseMissionData.Add(new ChaseMissionEventData { AIVehicleTemplate = car.gameObject, MissionMessages = new List<string> { "Stop the stolen car!" } });
 
-        // The escort: reach the car, it drives south; it stops near each wave until the wave is down
-        var escort = MisCar("EscortCarTemplate", templates, -40, -40, 180, "PlayerEasierFallOff", true, 25f, -40, -100, -40, -180, -100, -250);
+        // The escort: reach the van west of the spawn, it drives north; it stops near each wave until the wave is down
+        var escort = MisCar("EscortCarTemplate", templates, -110, -20, 0, "PlayerEasierFallOff", true, 25f, -110, 80, -110, 170, -50, 260);
         escort.IsWantedPathTypeAI = true;
         pm.EscortMissionData.Add(new EscortMissionEventData
         {
             AIVehicleTemplate = escort.gameObject,
             MissionMessages = new List<string> { "Drive to the prison van", "Follow the van and keep it safe" },
-            WaveData = { MisWave(jobs, -40, -150, "Ambush! Take down the gunmen!"), MisWave(jobs, -70, -225, "Another ambush!") },
-            EnemySpawnData = { MisSpawn(0, -60, -170, -50, -160), MisSpawn(0, -20, -170, -30, -158), MisSpawn(1, -90, -240, -78, -230) },
+            WaveData = { MisWave(jobs, -110, 130, "Ambush! Take down the gunmen!"), MisWave(jobs, -80, 215, "Another ambush!") },
+            EnemySpawnData = { MisSpawn(0, -130, 150, -122, 140), MisSpawn(0, -90, 150, -98, 142), MisSpawn(1, -60, 230, -70, 222) },
         });
 
         // MissionInfo: one entry per job, as long as the three lists together; entry 2 is the starter job

@@ -29,7 +29,7 @@ public static partial class GameScene
             VehBox("Ground", map, new Vector3(170f, -10f, 75f), new Vector3(660f, 20f, 450f), "Terrain");
             VehBox("WaterBed", map, new Vector3(-175f, -15f, 75f), new Vector3(30f, 10f, 450f), "Terrain");
             VehBox("GroundWest", map, new Vector3(-345f, -10f, 75f), new Vector3(310f, 20f, 450f), "Terrain");
-            VehBox("Barrier", map, new Vector3(0f, 1f, 201f), new Vector3(20f, 2f, 2f), "Default");
+            VehBox("ConcreteBarrier", map, new Vector3(0f, 1f, 201f), new Vector3(20f, 2f, 2f), "Default");
             var water = VehBox("Water", map, new Vector3(-175f, -5f, 75f), new Vector3(30f, 10f, 450f), "Water");
             water.isTrigger = true;
             water.tag = "Water";
@@ -41,7 +41,7 @@ public static partial class GameScene
             });
         }
         var map1 = Game.MapObjects[0];
-        // Pickups: a row on the road north of the spawn, and two beside the spawn for the player on foot
+        // Pickups: a row on the road north of the spawn, and two beside it 7 m north of the spawn for the player on foot
         foreach (var (name, x, z) in new[] { ("Bonus", 0f, 45f), ("Wrench_free", 0f, 55f), ("Fuel", 0f, 65f), ("Wrench_paid", 0f, 85f), ("Medipack", -6f, 7f), ("Bonus", -10f, 7f) })
         {
             var pickup = VehBox(name, map1, new Vector3(x, 1f, z), new Vector3(2f, 2f, 2f), "Ignore Raycast");
