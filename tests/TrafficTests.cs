@@ -110,10 +110,10 @@ public class TrafficTests
         Traffic.SpawnRandomTrafficVehicle();
         Assert.Equal(0, Traffic.TotalAIVehicles);
 
-        // Near: a place every CarSpacing (10) of each lane's measured length, floor(length / 10) a lane, 292 in all.
+        // Near: a place every CarSpacing (10) of each lane's measured length, floor(length / 10) a lane.
         far.position = Vector3.zero;
-        for (int i = 0; i < 300; i++) Traffic.SpawnRandomTrafficVehicle();
-        Assert.Equal(292, Traffic.TotalAIVehicles);
+        for (int i = 0; i < 400; i++) Traffic.SpawnRandomTrafficVehicle();
+        Assert.Equal(Traffic.MapData[0].RoadData.SelectMany(r => r.Lanes).Sum(l => (int)(l.Bezier.Curve.GetLength(0, 10) / 10f)), Traffic.TotalAIVehicles);
         foreach (var lane in Traffic.MapData[0].RoadData.SelectMany(r => r.Lanes))
         {
             float length = lane.Bezier.Curve.GetLength(0, 10);
