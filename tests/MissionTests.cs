@@ -149,6 +149,15 @@ public class MissionTests
     }
 
     [Fact]
+    public void ExplorePos()
+    {
+        var host = TestGame.Fresh();
+        host.Run("tap StartGameMap2", "wait 4", "tap SelectJoystickControls", "wait 32", "tap AcceptMission", "wait 1", "hold Accelerator", "wait 2.6", "key A down", "wait 1.0", "key A up", "wait 0.4", "release Accelerator", "hold Break", "wait 2.5", "release Break", "tap ExitVehicle", "wait 0.3");
+        Out.WriteLine($"car={CarT.position} yaw={CarT.eulerAngles.y} player={PlayerHandler.Instance.GetPosition()} pyaw={PlayerHandler.Instance.transform.eulerAngles}");
+        foreach (var e in EnemyCharacterManager.Instance.CurrentActiveEnemies) Out.WriteLine($"e {e.transform.position} {e.activeSelf}");
+    }
+
+    [Fact]
     public void ExploreExit()
     {
         var host = Job(MT.Shootout_NoHostages);
