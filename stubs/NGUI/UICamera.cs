@@ -59,7 +59,8 @@ public class UICamera : MonoBehaviour
 
     public static void Press(GameObject go, bool pressed)
     {
-        go = Hit(go);
+        // A release goes to the object pressed, whatever has come over it since.
+        if (pressed) go = Hit(go);
         MouseOrTouch t = Touch(go);
         if (pressed)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal static int Loading;
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Routines = new List<Coroutine>();
-        internal static readonly List<(MonoBehaviour, string, float)> Invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object, float)> PendingDestroy = new List<(Object, float)>();
         static float FixedAccumulator;
 
@@ -24,7 +23,7 @@ namespace UnityEngine
         public static void LoadScene(Action build)
         {
             foreach (var go in GameObject.All.ToArray()) DestroyNow(go);
-            GameObject.All.Clear(); Behaviours.Clear(); Routines.Clear(); Invokes.Clear(); PendingDestroy.Clear();
+            GameObject.All.Clear(); Behaviours.Clear(); Routines.Clear(); PendingDestroy.Clear();
             Time.Reset(); FixedAccumulator = 0f;
             Application.QuitRequested = false;
             PlayerPrefs.Reload();
@@ -58,11 +57,6 @@ namespace UnityEngine
                     Time.InFixedStep = false;
                     ResumeRoutines(c => c.Waiting is WaitForFixedUpdate);
                 }
-            }
-            foreach (var inv in Invokes.Where(i => i.Item3 <= Time.time).ToList())
-            {
-                Invokes.Remove(inv);
-                if (inv.Item1 != null) inv.Item1.Message(inv.Item2);
             }
             foreach (var b in Live()) if (b.Started && b.isActiveAndEnabled) b.Message("Update");
             ResumeRoutines(c => c.Ready());
@@ -140,13 +134,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float deltaTime { get { return InFixedStep ? fixedDeltaTime : Delta; } }
-        public static float smoothDeltaTime { get { return Delta; } }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
 
         internal static void Advance(float frame)
         {
@@ -175,12 +165,11 @@ namespace UnityEngine
     {
         readonly MonoBehaviour Owner;
         readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator Root;
         internal object Waiting;
         float WaitUntilTime;
         internal bool Done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { Owner = owner; Root = routine; Stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { Owner = owner; Stack.Push(routine); }
 
         internal bool Ready()
         {
@@ -236,17 +225,5 @@ namespace UnityEngine
         readonly float End;
         public WaitForSecondsRealtime(float time) { End = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < End; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> Predicate;
-        public WaitUntil(Func<bool> predicate) { Predicate = predicate; }
-        public override bool keepWaiting { get { return !Predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> Predicate;
-        public WaitWhile(Func<bool> predicate) { Predicate = predicate; }
-        public override bool keepWaiting { get { return Predicate(); } }
     }
 }

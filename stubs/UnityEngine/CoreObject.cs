@@ -38,7 +38,6 @@ namespace UnityEngine
             if (obj is GameObject || obj is Component) EngineLoop.ScheduleDestroy(obj, Time.time + t);
             else obj.Destroyed = true;
         }
-        public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
@@ -257,7 +256,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in Components) if (c is T t && !c.Destroyed) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in Components) if (type.IsInstanceOfType(c) && !c.Destroyed) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in Components) if (c.GetType().Name == type && !c.Destroyed) return c; return null; }
         public T[] GetComponents<T>() { return Components.Where(c => !c.Destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -279,12 +277,6 @@ namespace UnityEngine
             for (var t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default;
         }
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -298,20 +290,10 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var b in ActiveBehaviours().ToList()) b.Message(methodName, value, true);
-        }
 
         public static GameObject Find(string name)
         {
             return All.FirstOrDefault(g => !g.Destroyed && g.activeInHierarchy && g.name == name);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return All.Where(g => !g.Destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
         }
     }
 
@@ -325,19 +307,16 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return Owner.tag == tag; }
         public T GetComponent<T>() { return Owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return Owner.GetComponent(type); }
-        public Component GetComponent(string type) { return Owner.GetComponent(type); }
         public T[] GetComponents<T>() { return Owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return Owner.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return Owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return Owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return Owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return Owner.GetComponentsInParent<T>(); }
         public void SendMessage(string methodName) { Owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { Owner.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Owner.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { Owner.SendMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Owner.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -404,21 +383,8 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var co in Routines) if (co.Root == routine) co.Done = true; }
-        public void StopCoroutine(string methodName) { foreach (var co in Routines) if (co.Root.GetType().Name.Contains("<" + methodName + ">")) co.Done = true; }
         public void StopAllCoroutines() { foreach (var co in Routines) co.Done = true; Routines.Clear(); }
-
-        public void Invoke(string methodName, float time) { EngineLoop.Invokes.Add((this, methodName, Time.time + time)); }
-        public void CancelInvoke() { EngineLoop.Invokes.RemoveAll(i => i.Item1 == this); }
-        public void CancelInvoke(string methodName) { EngineLoop.Invokes.RemoveAll(i => i.Item1 == this && i.Item2 == methodName); }
-        public bool IsInvoking(string methodName) { return EngineLoop.Invokes.Any(i => i.Item1 == this && i.Item2 == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

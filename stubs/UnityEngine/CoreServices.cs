@@ -23,10 +23,7 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -35,7 +32,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         static readonly List<LogCallback> Callbacks = new List<LogCallback>();
-        public static event LogCallback logMessageReceived { add { Callbacks.Add(value); } remove { Callbacks.Remove(value); } }
         public static void RegisterLogCallback(LogCallback handler) { Callbacks.Clear(); if (handler != null) Callbacks.Add(handler); }
         internal static void Report(string text, string trace, LogType type) { foreach (var c in Callbacks.ToArray()) c(text, trace, type); }
 
@@ -64,7 +60,6 @@ namespace UnityEngine
         public static int width = 1280;
         public static int height = 720;
         public static int sleepTimeout;
-        public static float dpi = 160f;
     }
 
     // Kept in a text file: the path is PlayerPrefs.FilePath, from the environment variable GAME_PREFS_FILE,
@@ -104,7 +99,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
     }
 

@@ -17,14 +17,9 @@ namespace UnityEngine
         internal Transform() { }
 
         public Transform parent { get { return Parent; } set { SetParent(value, true); } }
-        public Transform root { get { return Parent == null ? this : Parent.root; } }
         public int childCount { get { return Children.Count; } }
         public Transform GetChild(int index) { return Children[index]; }
         public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return Parent == null ? 0 : Parent.Children.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (Parent == null) return; Parent.Children.Remove(this); Parent.Children.Insert(Mathf.Clamp(index, 0, Parent.Children.Count), this); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public bool IsChildOf(Transform other) { for (var t = this; t != null; t = t.Parent) if (t == other) return true; return false; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
@@ -41,7 +36,6 @@ namespace UnityEngine
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
         }
-        public void DetachChildren() { foreach (var c in Children.ToArray()) c.SetParent(null, true); }
 
         public Transform Find(string n)
         {
@@ -78,29 +72,14 @@ namespace UnityEngine
             var local = localPosition + localRotation * Vector3.Scale(localScale, p);
             return Parent == null ? local : Parent.TransformPoint(local);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var inParent = Parent == null ? p : Parent.InverseTransformPoint(p);
             var v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var dir = worldPosition - position;
-            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
-        }
 
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -110,26 +89,11 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
             if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
     }
