@@ -55,7 +55,9 @@ public static partial class GameScene
         // short reach misses so the throw spawns a grenade
         var hand = player.CameraTransform.gameObject;
         Weapon(hand, "Pistol", 0, 5, 250f, 12, 0, 0.25f, "BulletHole", true);
-        Weapon(hand, "Shotgun", 400, 20, 250f, 6, 2, 0.8f, "PelletHole", true).WeaponGunSettings.DoBulletsFragmentation = true;
+        var shotgun = Weapon(hand, "Shotgun", 400, 20, 250f, 6, 2, 0.8f, "PelletHole", true).WeaponGunSettings;
+        shotgun.DoBulletsFragmentation = true;
+        shotgun.WeaponBarrelSpinHandler = Make<MinigunBarrelSpinHandler>("ShotgunBarrels", hand);
         var grenades = Weapon(hand, "Grenade", 800, 0, 1f, 1, 3, 1f, "", false);
         grenades.ImpactTimeOffset = 0.3f;
         grenades.ImpactDuplicateTemplate = grenade.gameObject;

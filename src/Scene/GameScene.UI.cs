@@ -23,8 +23,12 @@ public static partial class GameScene
 
         // Menu
         var menu = Screens[ST.Menu];
-        Highlight(menu, ST.Menu, Button(BT.StartGameMap1, menu), Button(BT.StartGameMap2, menu), Button(BT.OptionsMenu, menu),
+        var menuButtons = Highlight(menu, ST.Menu, Button(BT.StartGameMap1, menu), Button(BT.StartGameMap2, menu), Button(BT.OptionsMenu, menu),
             Button(BT.UnlockAllButtonPage, menu), Button(BT.AboutMoney, menu), Button(BT.MoreGames, menu));
+        var crossPromo = Make<IAS_Handler>("CrossPromoAd", menu);
+        crossPromo.AdURL = Game.MoreGamesURL;
+        crossPromo.gameObject.AddComponent<BoxCollider>();
+        menuButtons.Buttons.Add(new ScreenButtons { IASTexture = crossPromo.gameObject.AddComponent<UITexture>(), IASHandler = crossPromo });
         Make<UnlockAllMiniButtonHandler>("UnlockAllMini", menu).textLabel = Label("UnlockAllMiniLabel", menu);
 
         // In game: the buttons of both modes, the control containers and the debug buttons
