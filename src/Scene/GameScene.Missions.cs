@@ -19,6 +19,7 @@ public static partial class GameScene
     static partial void BuildMissions()
     {
         var pm = Missions;
+        MisSeed = 0;
         var ingame = Screens[ScreenManager.ScreenType.Ingame];
         pm.AISpeed = 2f;
         pm.LineOfSightLayerMask = LayerMask.GetMask("Default", "Player", "WalkingPlayer", "EnemyVehicle", "Terrain");
@@ -89,7 +90,7 @@ public static partial class GameScene
         tracer.AddComponent<SelfDestruct>().LiveTime = 0.1f;
         Enemies.TracerPrefab = tracer;
 
-        // The handcuffs: the weapon without damage that arrests (the player on foot is the one enemies aim at)
+        // The handcuffs (RefId 3): the weapon without damage that arrests. The gunmen see the player on foot by his tag.
         Weapon(Game.Player.CameraTransform.gameObject, "Handcuffs", 0, 0, 3f, 0, 0, 0.5f, "", false);
         Game.Player.tag = "Player";
 
