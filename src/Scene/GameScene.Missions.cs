@@ -189,6 +189,10 @@ public static partial class GameScene
         handler.RagdollRigidbodies = new Rigidbody[0];
         MisBox("BodyCollider", go, new Vector3(0f, height * 0.42f, 0f), new Vector3(0.6f, height * 0.84f, 0.6f), tag, layer);
         MisBox("Bip01_Head", go, new Vector3(0f, height * 0.92f, 0f), new Vector3(0.3f, height * 0.16f, 0.3f), tag, layer);
+        var chest = Obj("Bip01_Spine2", go);
+        chest.AddComponent<Rigidbody>().isKinematic = true;
+        chest.AddComponent<CharacterJoint>();
+        chest.AddComponent<AutoConnectJoint>();
         handler.NormalMuzzleFlash = MisFlash("MuzzleFlash", go);
         handler.MiniMuzzleFlash = MisFlash("MiniMuzzleFlash", go);
         return handler;
