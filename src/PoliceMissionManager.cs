@@ -2148,7 +2148,7 @@ public class PoliceMissionManager:MonoBehaviour {
 		}
 
 		SaveDataManager.Instance.PlayerAnalytics.TotalJobsCompleted = TotalJobsCompleted;
-		// The pay above refreshed the jobs-done label before the count was stored.
+		// Refreshes the jobs-done labels with the count just stored.
 		PlayerManager.Instance.UpdateJobsCompletedLabels();
 
 		if(SaveDataManager.Instance.PlayerAnalytics.ForceStarterMission)
