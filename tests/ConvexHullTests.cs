@@ -12,6 +12,10 @@ public class ConvexHullTests
         Assert.Equal(4, square.Points.Count());
         Assert.Equal(4, square.Faces.Count());
         Assert.DoesNotContain(square.Points, v => v.Position[0] == 1);
+        // A point on a side is left out wherever it stands in the input.
+        var side = ConvexHull.Create(new List<double[]> { new[] { 1.0, 0 }, new[] { 0.0, 0 }, new[] { 2.0, 0 }, new[] { 2.0, 2 }, new[] { 0.0, 2 } });
+        Assert.Equal(4, side.Points.Count());
+        Assert.Equal(4, side.Faces.Count());
 
         var cube = new List<double[]> { new[] { 0.5, 0.5, 0.5 }, new[] { 0.2, 0.7, 0.4 } };
         for (int i = 0; i < 8; i++) cube.Add(new double[] { i & 1, (i >> 1) & 1, (i >> 2) & 1 });

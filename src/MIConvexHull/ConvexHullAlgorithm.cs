@@ -43,8 +43,9 @@ namespace MIConvexHull
             var faces = s.Select(j => MakeFacet(s.Where(i => i != j).ToArray(), p, c)).ToList();
             for (int i = 0; i < p.Count; i++)
             {
-                var seen = faces.Where(f => Dot(f.N, p[i]) - f.Offset > PlaneDistanceTolerance).ToList();
-                if (seen.Count == 0) continue;
+                // A face the point lies in the plane of goes too, so that no hull point is left within a side.
+                var seen = faces.Where(f => Dot(f.N, p[i]) - f.Offset > -PlaneDistanceTolerance).ToList();
+                if (!seen.Any(f => Dot(f.N, p[i]) - f.Offset > PlaneDistanceTolerance)) continue;
                 // Ridges of the seen faces that only one of them has are the horizon.
                 var horizon = seen.SelectMany(f => Enumerable.Range(0, d).Select(j => f.V.Where((_, k) => k != j).ToArray()))
                     .GroupBy(r => Key(r)).Where(g => g.Count() == 1).Select(g => g.First()).ToList();
