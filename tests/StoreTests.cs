@@ -13,6 +13,7 @@ public class StoreTests
         var offer = host.Run("tap UnlockAllButtonPage", "wait 1", "show");
         Assert.Contains("screens: UnlockEverything", offer);
         Assert.Contains("Limited time offer ends in", offer);
+        Assert.Equal(0f, Object.FindObjectOfType<HideIfOwned>().GetComponent<UIWidget>().alpha);
         Assert.Contains("popup: 购买失败！", host.Run("tap UnlockEverythingPurchase", "show"));
         Assert.False(Analytics.HasPurchasedUnlockEverything);
 
@@ -23,6 +24,12 @@ public class StoreTests
         Assert.False(FuelManager.Instance.FuelContainer.activeSelf);
         Assert.True(VehicleManager.Instance.CanUseVehicle(VehicleManager.Instance.Vehicles.Count - 1));
         Assert.Contains("popup: 已拥有!", host.Run("tap UnlockEverythingPurchase", "show"));
+        // Next run the menu's offer is gone and the store screen marks it owned.
+        host = TestGame.Reload();
+        Assert.False(Object.FindObjectsOfType<HideIfPremium>(true)[0].gameObject.activeSelf);
+        ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.UnlockEverything);
+        host.Run("wait 0.5");
+        Assert.Equal(1f, Object.FindObjectOfType<HideIfOwned>().GetComponent<UIWidget>().alpha);
     }
 
     [Fact]

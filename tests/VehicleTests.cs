@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,8 @@ public class VehicleTests
         var host = TestGame.Fresh();
         var shown = host.Run("tap StartGameMap1", "wait 1", "tap ArrowRight", "wait 0.3", "show");
         Assert.Contains("BikeName: Interceptor", shown);
+        // The owned car's card shows its bottom label only, each locked car's its lock reason only.
+        Assert.Equal(new[] { 1, 2 }, new[] { "  Bottom: ", "  UnlockMethod: " }.Select(l => shown.Split(l).Length - 1));
         Assert.Contains(":top_speed: [FFFF00]:bar::bar:[-]", shown);
         Assert.Contains("BikePriceLabel: 解锁 [FFFF00]2,000[-] ￥", shown);
         shown = host.Run("tap SelectBike", "wait 0.3", "show");

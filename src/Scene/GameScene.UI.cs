@@ -23,13 +23,15 @@ public static partial class GameScene
 
         // Menu
         var menu = Screens[ST.Menu];
+        // The unlock-everything offer: its button and countdown label, gone once anything is bought.
+        var offer = Make<HideIfPremium>("UnlockOffer", menu).gameObject;
         var menuButtons = Highlight(menu, ST.Menu, Button(BT.StartGameMap1, menu), Button(BT.StartGameMap2, menu), Button(BT.OptionsMenu, menu),
-            Button(BT.UnlockAllButtonPage, menu), Button(BT.AboutMoney, menu), Button(BT.MoreGames, menu));
+            Button(BT.UnlockAllButtonPage, offer), Button(BT.AboutMoney, menu), Button(BT.MoreGames, menu));
         var crossPromo = Make<IAS_Handler>("CrossPromoAd", menu);
         crossPromo.AdURL = Game.MoreGamesURL;
         crossPromo.gameObject.AddComponent<BoxCollider>();
         menuButtons.Buttons.Add(new ScreenButtons { IASTexture = crossPromo.gameObject.AddComponent<UITexture>(), IASHandler = crossPromo });
-        Make<UnlockAllMiniButtonHandler>("UnlockAllMini", menu).textLabel = Label("UnlockAllMiniLabel", menu);
+        Make<UnlockAllMiniButtonHandler>("UnlockAllMini", offer).textLabel = Label("UnlockAllMiniLabel", offer);
 
         // In game: the buttons of both modes, the control containers and the debug buttons
         var ingame = Screens[ST.Ingame];
@@ -84,6 +86,7 @@ public static partial class GameScene
         var unlock = Screens[ST.UnlockEverything];
         Button(BT.UnlockEverythingPurchase, unlock);
         Button(BT.ShowBikeSelect, unlock);
+        Make<UISprite>("OwnedMark", unlock).gameObject.AddComponent<HideIfOwned>();
         var unlockHandler = Make<UnlockEverythingHandler>("UnlockEverythingHandler", UIRootObject);
         unlockHandler.timeRemainingLabel = Label("TimeRemaining", unlock);
         unlockHandler.timeRemainingLabelMoreMoney = Label("TimeRemainingMoreMoney", Screens[ST.MoreCoins]);

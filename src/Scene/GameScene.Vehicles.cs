@@ -161,12 +161,13 @@ public static partial class GameScene
         for (int i = 0; i < vm.Vehicles.Count; i++)
         {
             var card = Obj("Card" + i, updater.gameObject);
+            GameObject locked = Obj("Lock", card), unlocked = Obj("BackgroundCar", card);
             updater.BikeOptions.Add(new BikeSelection
             {
-                UnlockMethodLabel = Label("UnlockMethod", card), BottomLabel = Label("Bottom", card),
+                UnlockMethodLabel = Label("UnlockMethod", locked), BottomLabel = Label("Bottom", unlocked),
                 TopSpeedValue = Label("TopSpeed", card), StrengthValue = Label("Strength", card), MileageValue = Label("Mileage", card),
                 TopSpeedInnerBar = VehBar("TopSpeedBar", card), StrengthInnerBar = VehBar("StrengthBar", card),
-                LockOverlay = Obj("Lock", card), BackgroundCar = Obj("BackgroundCar", card)
+                LockOverlay = locked, BackgroundCar = unlocked
             });
         }
     }
