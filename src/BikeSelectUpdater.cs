@@ -24,6 +24,10 @@ public class BikeSelectUpdater : MonoBehaviour
 
         // Opening this screen clears the in-game flash prompt for bike select.
         GameManager.Instance.SetIngameBikeSelectFlashState(false);
+
+        // Once the shop has been opened, the in-game prompt to visit it is no longer needed.
+        SaveDataManager.Instance.PlayerAnalytics.HasEverOpenedBikeSelect = true;
+        SaveDataManager.Instance.SaveSingle(SaveDataManager.SaveDataTypes.SavedData_Analytics);
     }
 
     public void UpdateScreen()

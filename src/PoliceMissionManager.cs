@@ -880,7 +880,8 @@ public class PoliceMissionManager:MonoBehaviour {
 			return;
 		}
 
-		for(int curEnemy=0; curEnemy<ActiveEnemyIds.Count; curEnemy++)
+		// A shot that kills the player ends the job and removes the enemies, so the loop stops there.
+		for(int curEnemy=0; curEnemy<ActiveEnemyIds.Count && IsInMission && !IsInMissionEndStage; curEnemy++)
 		{
 			//EnemyCharacterHandler 
 			EnemyCharacterHandler ECH = EnemyCharacterManager.Instance.CurrentActiveEnemies[ActiveEnemyIds[curEnemy]].GetComponent<EnemyCharacterHandler>();

@@ -196,6 +196,15 @@ public class ControlsTests
         Assert.False(Game.IsPaused);
         TestGame.Reload();
         Assert.True(Analytics.HasHadRatePopup);
+
+        // Not for a player who has opened the vehicle shop, which is kept over a quit.
+        host = TestGame.Fresh();
+        host.Run("tap StartGameMap1", "wait 1", "tap CloseBikeSelect", "wait 0.5", "quit");
+        host = TestGame.Reload();
+        host.Run("tap StartGameMap2", "wait 4", "tap SelectJoystickControls", "wait 0.5");
+        PlayerManager.Instance.AdjustPlayerCash(5000);
+        Analytics.TotalIngamePlayTime = 719;
+        Assert.DoesNotContain("还有更多的车辆要试！", host.Run("wait 1.1", "show"));
     }
 
     [Fact]

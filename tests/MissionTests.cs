@@ -302,10 +302,17 @@ public class MissionTests
         Assert.Equal(1, PM.TotalJobsFailed);
         Assert.True(PM.ChaseMissionData[1].SpawnedAIVehicle == null);
 
-        // Killed by the gunmen
+        // Killed by the gunmen: only the first fires, so the shot that ends the job leaves the second still to act
         host = Job(MT.Shootout_NoHostages);
         Car(new Vector3(-45f, 0f, 45f), 315f);
-        Assert.Contains("DeathScreenLabel: 你死了！（在战斗中阵亡！）", host.Run("wait 0.5", "tap ExitVehicle", "wait 30", "show"));
+        host.Run("wait 0.5", "tap ExitVehicle");
+        Spawned[1].Data.IsReloading = true;
+        var log = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(log);
+        Assert.Contains("DeathScreenLabel: 你死了！（在战斗中阵亡！）", host.Run("wait 30", "show"));
+        System.Console.SetError(stderr);
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal(1, PM.TotalJobsFailed);
         Assert.False(PM.IsInMission);
     }
