@@ -282,9 +282,9 @@ public class PlayerTests
         GameManager.Instance.OnDebugModeChanged();
         GameManager.Instance.SetAimAssist(true);
         host.Run("tap DebugPromptMission", "wait 1", "tap AcceptMission", "wait 1");
+        Fm.MaxHealthFreeplay = 100000f;
         Car(new Vector3(-58f, 0f, 50f), Vector3.zero);
         host.Run("wait 9", "tap ExitVehicle", "wait 1");
-        Fm.MaxHealthFreeplay = 100000f;
         var enemy = EnemyCharacterManager.Instance.CurrentActiveEnemies[0].transform;
         // 3 degrees off a gunman in front the view turns onto him; with him behind it stays
         foreach (var (behind, turns) in new[] { (false, true), (true, false) })

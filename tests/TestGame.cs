@@ -4,7 +4,7 @@ using UnityEngine;
 // Loads the game's scene through the host's loop, with PlayerPrefs in a file of the test's own.
 public static class TestGame
 {
-    public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.txt");
+    public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs-" + System.Guid.NewGuid() + ".txt");
 
     // A first launch: no saved data.
     public static GameHost Fresh()
