@@ -202,7 +202,10 @@ public class PlayerTests
         host.Run("tap PopupMessageYesButton", "wait 0.2");
         var sun = GameObject.Find("Sun");
         P.transform.rotation = Quaternion.LookRotation(sun.transform.position - P.GetCameraPosition());
-        Assert.Contains("太阳的秘密被发现了", host.Run("hold WeaponAttack", "wait 8", "show"));
+        // the pellets' spread decides how many shots it takes, so look every half second
+        string shown = host.Run("hold WeaponAttack");
+        for (int i = 0; i < 24 && !shown.Contains("太阳的秘密被发现了"); i++) shown = host.Run("wait 0.5", "show");
+        Assert.Contains("太阳的秘密被发现了", shown);
         host.Run("release WeaponAttack", "wait 8");
         Assert.True(sun == null);
     }
