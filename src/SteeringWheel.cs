@@ -77,6 +77,8 @@ public class SteeringWheel : MonoBehaviour
     /// <param name="isPressed"></param>
     private void OnPress(bool isPressed)
     {
+        IsPressed = isPressed;
+
         if (!isPressed)
         {
             LerpToZero = true;

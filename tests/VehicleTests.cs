@@ -92,6 +92,15 @@ public class VehicleTests
         host.Run("key A down", "wait 0.5", "key A up");
         Assert.True(Car.eulerAngles.y < yaw - 5f);
 
+        // The steering wheel turned and let go returns to centre, but a finger back on it holds it where it is
+        host.Run("tap ChangeControls", "wait 0.3", "tap SelectSteeringControls", "wait 0.3", "drag SteeringWheel 0 100", "release SteeringWheel", "wait 0.1");
+        float turn = InputManager.Instance.GetHorizontalTurn(InputManager.MovementType.Movement);
+        Assert.True(turn != 0f);
+        host.Run("hold SteeringWheel", "wait 1");
+        Assert.Equal(turn, InputManager.Instance.GetHorizontalTurn(InputManager.MovementType.Movement), 3);
+        host.Run("release SteeringWheel", "wait 1");
+        Assert.Equal(0f, InputManager.Instance.GetHorizontalTurn(InputManager.MovementType.Movement), 3);
+
         float miles = VM.TotalDriveDistance;
         host.Run("quit");
         TestGame.Reload();
