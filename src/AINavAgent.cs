@@ -81,8 +81,7 @@ public class AINavAgent : MonoBehaviour
     private int CurRaycastId;
     public LayerMask RayHitLayers;
     /// <summary>
-    /// Sized for four wheels; VehicleInitialSetup indexes this array by WheelTransforms, so more
-    /// than four wheel meshes would run past its end.
+    /// One entry for each of WheelTransforms, filled in VehicleInitialSetup.
     /// </summary>
     private Vector3[] InitialWheelRotations = new Vector3[4];
 
@@ -290,6 +289,7 @@ public class AINavAgent : MonoBehaviour
         SelfRigidbody.centerOfMass = SelfRigidbody.centerOfMass + CenterOfMass;
 
         // Setting up initial wheel rotations for each mesh to put them back to norma after rotating them.
+        InitialWheelRotations = new Vector3[WheelTransforms.Length];
         for (int i = 0; i < WheelTransforms.Length; i++)
             InitialWheelRotations[i] = WheelTransforms[i].localEulerAngles;
 

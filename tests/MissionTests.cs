@@ -225,6 +225,11 @@ public class MissionTests
         Assert.Contains("你拦住了那个危险的司机，赢得了胜利 [b]" + Pay(PM.TimeInMission, 120f, 1), host.Run("show"));
         host.Run("wait 1", "tap PopupMessageOkButton", "wait 0.5");
         Assert.True(PM.ChaseMissionData[1].SpawnedAIVehicle == null);
+
+        // A car with six wheel meshes is set up like one with four
+        var template = PM.ChaseMissionData[1].AIVehicleTemplate.GetComponent<AINavAgent>();
+        template.WheelTransforms = template.WheelTransforms.Concat(template.WheelTransforms.Take(2)).ToArray();
+        Assert.Equal(template.LowMaxSpeed, Object.Instantiate(template.gameObject).GetComponent<AINavAgent>().MaxSpeed);
     }
 
     [Fact]
