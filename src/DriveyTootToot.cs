@@ -94,8 +94,8 @@ public class DriveyTootToot : MonoBehaviour
             float distance = Distance(bodyPart.shoulder, midPoint);
             float max_shoulderToElbow = bodyPart.maximumExtension_ShoulderToElbow;
 
-            float cosA = Mathf.Cos(distance / max_shoulderToElbow);
-            float height = max_shoulderToElbow * Mathf.Sin(cosA);
+            float cosA = Mathf.Clamp01(distance / max_shoulderToElbow);
+            float height = max_shoulderToElbow * Mathf.Sin(Mathf.Acos(cosA));
 
             // Lowers the elbow below the offset midpoint, by the rest offset or the computed
             // height.
