@@ -159,7 +159,7 @@ public class AINavAgent : MonoBehaviour
             else W.brakeTorque = 0f;
 
             // This is the main formula used with the inputs from (probably) artifical steer (also adding more calculations of maximum steering formula).
-            W.steerAngle = Mathf.MoveTowardsAngle(W.steerAngle, InputHorizontal * MaxSteer * Mathf.Clamp(((SpeedPercent - SpeedPercentLimitSteer) * (1f / (1f - SpeedPercentLimitSteer)) - 1f), MaxSteerLimit, 1f), 50f * Time.deltaTime);
+            W.steerAngle = Mathf.MoveTowardsAngle(W.steerAngle, InputHorizontal * MaxSteer * Mathf.Clamp((1f - (SpeedPercent - SpeedPercentLimitSteer) * (1f / (1f - SpeedPercentLimitSteer))), MaxSteerLimit, 1f), 50f * Time.deltaTime);
 
             // This is a small sharp cornring formula which is based on using handbrake.
             if (IsHandbrakeActive == true)
@@ -196,9 +196,6 @@ public class AINavAgent : MonoBehaviour
             // The rear wheels get the full WantedRPM, while the front wheels get half of it.
             W.motorTorque = WantedRPM;
 
-            // This is used to calculate how much the wheels will be spin in air without any other parameters.
-            WantedRPM = WantedRPM * (1f - InputBrake);
-
             if (IsHandbrakeActive == false)
             {
                 W.brakeTorque = InputBrake * ForceAmount * (WantFullStop == true ? 3f : 1f);
@@ -208,7 +205,7 @@ public class AINavAgent : MonoBehaviour
                 if (Speed > 1f) { Slip = Mathf.Lerp(Slip, 1f, 0.002f); } else { Slip = Mathf.Lerp(Slip, 1.0f, 0.02f); }
             }
 
-            else { W.brakeTorque = InputBrake * ForceAmount; Slip = Mathf.Lerp(Slip, 3f, (InputAcceleration * 0.9f)); }
+            else { W.brakeTorque = InputBrake * ForceAmount; Slip = Mathf.Lerp(Slip, 3f, (Mathf.Abs(InputAcceleration) * 0.9f)); }
                 
             // Until this point, we changing the slip in the nested point in the wheel collider which we can't access (unlike steering angle) while driving.
             WheelFrictionCurve Test = W.forwardFriction;
@@ -221,6 +218,9 @@ public class AINavAgent : MonoBehaviour
 
             if (W.isGrounded == true) Grounded = true;
         }
+
+        // This is used to calculate how much the wheels will be spin in air without any other parameters.
+        WantedRPM = WantedRPM * (1f - InputBrake);
     }
 
     private void FixedUpdate()
@@ -332,12 +332,11 @@ public class AINavAgent : MonoBehaviour
 
                     float Calcullation = RaycastInputMult * (1f - RaycastHitDistance[i] / 15f);
                     
-                    // This second clamp overwrites Calcullation with RaycastInputMult, so the
-                    // distance scaling worked out above has no effect on the sum.
+                    // A hit further off pushes less: at 15 units the ray adds nothing.
                     if (RaycastMultValue == -1f)
-                        Calcullation = Mathf.Clamp(RaycastInputMult, RaycastMultValue, 0f);
+                        Calcullation = Mathf.Clamp(Calcullation, RaycastMultValue, 0f);
 
-                    else Calcullation = Mathf.Clamp(RaycastInputMult, 0f, RaycastMultValue);
+                    else Calcullation = Mathf.Clamp(Calcullation, 0f, RaycastMultValue);
 
                     RaycastCalculationSum += Calcullation;
                 }
@@ -445,7 +444,7 @@ public class AINavAgent : MonoBehaviour
 
             else if(Path.status == NavMeshPathStatus.PathPartial) { Path = null; }
 
-            else if (Path.status == NavMeshPathStatus.PathInvalid) { }
+            else if (Path.status == NavMeshPathStatus.PathInvalid) { Path = null; }
         }
 
         else {
@@ -534,7 +533,7 @@ public class AINavAgent : MonoBehaviour
 
         if (WheelTransforms.Length >= 4)
         {
-            WheelMeshProperty = new Vector3(WheelTransforms[0].localEulerAngles.x, (InitialWheelRotations[1].y + (InputHorizontal * MaxSteer)), 0f);
+            WheelMeshProperty = new Vector3(WheelTransforms[1].localEulerAngles.x, (InitialWheelRotations[1].y + (InputHorizontal * MaxSteer)), 0f);
             WheelTransforms[1].localRotation = Quaternion.Lerp(WheelTransforms[1].localRotation, Quaternion.Euler(WheelMeshProperty), Time.deltaTime * 5f);
         }
 
@@ -590,12 +589,15 @@ public class AINavAgent : MonoBehaviour
             if (groundedL)
                 Travel4WL = (-WC[i].transform.InverseTransformPoint(WH.point).y - WC[i].radius) / WC[i].suspensionDistance;
 
+            else Travel4WL = 1f;
+
             bool groundedR = WC[i + 1].GetGroundHit(out WH);
             if (groundedR)
                 Travel4WR = (-WC[i + 1].transform.InverseTransformPoint(WH.point).y - WC[i + 1].radius) / WC[i + 1].suspensionDistance;
 
-            // The left and right travel values are kept from the earlier pair whenever a wheel is
-            // off the ground.
+            else Travel4WR = 1f;
+
+            // A wheel off the ground counts as fully extended (a travel of 1).
             float num = (Travel4WL - Travel4WR) * 100f;
 
             if (groundedL)
