@@ -96,8 +96,8 @@ public class BikeSelectionHandler : MonoBehaviour
 
 	private void Update()
 	{
-		// Rounding means stick input below 0.5 either way is ignored. Because this runs every
-		// frame, a held input keeps stepping the selection.
+		// Rounding means stick input below 0.5 either way is ignored. GetMenuNavigation gives a
+		// value only on the frame it changes, so a steadily held input steps once.
 		int MenuInput = Mathf.RoundToInt(InputManager.Instance.GetMenuNavigation());
 
 		if (MenuInput >= 1 || MenuInput <= -1)
@@ -345,7 +345,7 @@ public class BikeSelectionHandler : MonoBehaviour
 		BikePriceLabelController.text = !ActiveVehicle.IsUnlocked && !UnlockEverythingPurchased
 											? (FormattedPrice == string.Empty ? "解锁 [FFFF00]" + ActiveVehicle.Price.ToString("N0") + "[-] ￥" :
 											   "[s]" + FormattedDiscountedPrice + "[/s] " + FormattedPrice)
-											: "解锁!";
+											: "开始!";
 
 		BikeBonusLabelController.text = !ActiveVehicle.IsUnlocked && !UnlockEverythingPurchased
 										 ? (FormattedPrice == string.Empty ? (ActiveVehicle.InAppPurchaseProductId == string.Empty ? "(" + VehicleManager.Instance.GetLockedReason(ActiveSelectedID) + ")" :
