@@ -1782,12 +1782,13 @@ public class VehicleManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops any pass in progress and drops queued hits first, so a pass started earlier cannot
-	/// write old deformation back into the cleared lists.
+	/// For the active vehicle, stops any pass in progress and drops queued hits first, so a pass
+	/// started earlier cannot write old deformation back into the cleared lists.
 	/// </summary>
 	public void ClearVehicleDamage(int VehicleId)
 	{
-		ForceCancelVehicleDamageRecord();
+		if (VehicleId == ActiveVehicleId)
+			ForceCancelVehicleDamageRecord();
 
 		VehicleStatusData StatusData = SaveDataManager.Instance.PlayerVehicleData[VehicleId].VehicleDamage;
 
