@@ -516,9 +516,8 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 	public bool AnimatorIsPlaying(int Layer)
 	{
-		// Compares the state length in seconds with normalized time (loops completed). Non-looping
-		// clips end when normalized time reaches the length value, not 1.
-		return SelfAnimation.isInitialized && SelfAnimation.GetCurrentAnimatorStateInfo(Layer).length > SelfAnimation.GetCurrentAnimatorStateInfo(Layer).normalizedTime;
+		// Normalized time counts the loops completed, so a non-looping clip ends when it reaches 1.
+		return SelfAnimation.isInitialized && SelfAnimation.GetCurrentAnimatorStateInfo(Layer).normalizedTime < 1f;
 	}
 
 	public void Update()
@@ -640,7 +639,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 		{
 			if (LocalVelocity.z >= 0.1f)
 			{
-				SetAnimation((!Data.IsCrouched) ? ((!Data.HasDoneInitialWeaponPullOut) ? "run_03" : "run_02") : "crouched_walk_02", Data.CurrentMovementSpeed / 8f, EnemyCharacterHandler.BodySection.All);
+				SetAnimation((!Data.IsCrouched) ? ((!Data.HasDoneInitialWeaponPullOut) ? "run_03" : "run_02") : "crouch_walk_02", Data.CurrentMovementSpeed / 8f, EnemyCharacterHandler.BodySection.All);
 			}
 			else if (LocalVelocity.z <= -0.1f)
 			{
@@ -1253,9 +1252,9 @@ public class EnemyCharacterHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fires OnAnimationComplete once the layer leaves this clip or its normalized time passes its
-	/// length. It exits silently if the layer was reset or given another clip first, so callbacks
-	/// fire only for the clip still in charge.
+	/// Fires OnAnimationComplete once the layer leaves this clip or its normalized time reaches 1.
+	/// It exits silently if the layer was reset or given another clip first, so callbacks fire
+	/// only for the clip still in charge.
 	/// </summary>
 	private IEnumerator WaitForAnimationToEnd(int AnimationLayer)
 	{
@@ -1282,6 +1281,8 @@ public class EnemyCharacterHandler : MonoBehaviour
 		IsAnimationPlaying[AnimationLayer] = false;
 
 		AnimationIdPlaying[AnimationLayer] = -1;
+
+		AnimationTagPlaying[AnimationLayer] = string.Empty;
 	}
 
 	/// <summary>
@@ -1344,6 +1345,8 @@ public class EnemyCharacterHandler : MonoBehaviour
 		case "run_shooting":
 		case "squat_walk_shoot":
 		case "walk_shooting":
+		case "firing_pistol_01":
+		case "firing_pistol_02":
 			OnBulletFireComplete();
 			break;
 		case "crouch_right":

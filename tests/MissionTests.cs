@@ -142,6 +142,25 @@ public class MissionTests
         Assert.Equal(data[4].Bezier.GetPoint(1f), spawned[4].transform.position);
         Assert.True(CarHealth < carHealth);
 
+        // Out of their sight they hold fire: a reload lasts its clip's 2 s, a pistol shot ends back at idle, and a
+        // crouched run plays the crouched walk
+        Car(new Vector3(400f, 0f, 200f), 0f);
+        host.Run("wait 6");
+        var gunman = spawned[1];
+        gunman.ReloadWeapon();
+        host.Run("wait 1.8");
+        Assert.True(gunman.Data.IsReloading);
+        host.Run("wait 0.4");
+        Assert.False(gunman.Data.IsReloading);
+        gunman.FireWeapon();
+        host.Run("wait 1.5");
+        Assert.Equal(EnemyCharacterHandler.AIStates.Idle, gunman.CurrentUpperState);
+        gunman.Data.IsCrouched = true;
+        gunman.GetComponent<Rigidbody>().velocity = gunman.transform.forward * 4f;
+        host.Run("wait 0.05");
+        gunman.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Assert.Equal(gunman.GetAnimationID("crouch_walk_02"), gunman.AnimationIdPlaying[0]);
+
         // A headshot does double damage and pays 25; the handcuffs arrest a weakened gunman for 100
         host.Run("tap ExitVehicle", "wait 0.5");
         FuelManager.Instance.MaxHealthFreeplay = 1000f;

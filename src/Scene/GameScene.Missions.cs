@@ -72,6 +72,8 @@ public static partial class GameScene
                 "firing_01_standing firing_02_standing firing_03_standing firing_01_squat firing_02_squat firing_03_squat prone_firing_01 prone_firing_02 " +
                 "prone_firing_03 firing_pistol_01 firing_pistol_02").Split(' ').Select(n => new AnimationClip { name = n }).ToArray()
         };
+        // The clips last a second, the reload two
+        clips.animationClips.First(c => c.name == "reload_rifle").length = 2f;
         var enemy = MisCharacter("EnemyTemplate", templates, "Soldier", "Enemy", 1.8f);
         enemy.gameObject.AddComponent<Animator>().runtimeAnimatorController = clips;
         foreach (var part in new[] { "Pistol", "AK47", "MP5" }) enemy.PartList.Weapon.Add(Obj(part, enemy.gameObject));
