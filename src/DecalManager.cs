@@ -9,7 +9,7 @@ public class DecalStorage
     public GameObject prefab;
     public int poolAmount = 32;
     public int maxSpawn = 32;
-    public List<GameObject> spawnedDecals { get; set; }
+    public List<GameObject> spawnedDecals { get; set; } = new List<GameObject>();
     public int lastDecalId { get; set; }
 }
 
@@ -156,8 +156,12 @@ public class DecalManager : MonoBehaviour
             // Deactivates and unparents every pooled decal of this type.
             for (int decalId = 0; decalId < decalRef.spawnedDecals.Count; decalId++)
             {
-                decalRef.spawnedDecals[decalId].SetActive(false);
-                decalRef.spawnedDecals[decalId].transform.SetParent(null);
+                // A decal destroyed along with the object it was on is skipped.
+                if (decalRef.spawnedDecals[decalId] != null)
+                {
+                    decalRef.spawnedDecals[decalId].SetActive(false);
+                    decalRef.spawnedDecals[decalId].transform.SetParent(null);
+                }
             }
         }
         else

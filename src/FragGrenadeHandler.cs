@@ -20,8 +20,15 @@ public class FragGrenadeHandler : MonoBehaviour {
 
 	void OnEnable(){
 
-		// Reset on enable so a re-enabled grenade restarts its fuse.
+		// Reset on enable so a re-enabled grenade restarts its fuse, and one that has exploded can
+		// explode again.
 		ExplosionCounter = 0f;
+		if(IsExplosionActive){
+
+			GrenadeModel.enabled = true;
+			SelfRigidbody.isKinematic = false;
+			IsExplosionActive = false;
+		}
 	}
 
 	void Update(){

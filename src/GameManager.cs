@@ -1098,15 +1098,6 @@ public class GameManager : MonoBehaviour
             Value -= 360;
         }
 
-        if (Value < 0)
-        {
-            Value += 180;
-        }
-        else
-        {
-            Value -= 180;
-        }
-
         return Value;
     }
 

@@ -311,7 +311,7 @@ public class PlayerManager : MonoBehaviour
     // The armor cell comes straight after the last weapon, and the more-coins cell comes after
     // that.
     int ArmorIconId = Weapons.Count;
-    int ArmorFinalRow = Mathf.CeilToInt((float)(ArmorIconId) / WeaponSelectionIconsPerRow) - 1;
+    int ArmorFinalRow = Mathf.CeilToInt((float)(ArmorIconId + 1) / WeaponSelectionIconsPerRow) - 1;
 
     ArmorWidget.SetAnchor(WeaponSelectContainer.gameObject,
                            (IconWidth * (ArmorIconId % WeaponSelectionIconsPerRow)) + (WeaponSelectionSpacingPercent * (ArmorIconId % WeaponSelectionIconsPerRow)),
@@ -327,7 +327,7 @@ public class PlayerManager : MonoBehaviour
     UIWidget MoreCoinsWidget = MoreCoinsButton.GetComponent<UIWidget>();
 
     int MoreCoinsIconId = Weapons.Count + 1;
-    int MoreCoinsFinalRow = Mathf.CeilToInt((float)(MoreCoinsIconId) / WeaponSelectionIconsPerRow) - 1;
+    int MoreCoinsFinalRow = Mathf.CeilToInt((float)(MoreCoinsIconId + 1) / WeaponSelectionIconsPerRow) - 1;
 
     MoreCoinsWidget.SetAnchor(WeaponSelectContainer.gameObject,
                            (IconWidth * (MoreCoinsIconId % WeaponSelectionIconsPerRow)) + (WeaponSelectionSpacingPercent * (MoreCoinsIconId % WeaponSelectionIconsPerRow)),
