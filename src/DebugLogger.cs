@@ -47,7 +47,11 @@ public class DebugLogger : MonoBehaviour
 
     private void OnEnable()
     {
-        RegisterLogCallback();
+        // A duplicate, destroyed in Awake, leaves the handler to Instance.
+        if (Instance == this)
+        {
+            RegisterLogCallback();
+        }
     }
 
     void xOnLevelWasLoaded()
@@ -57,7 +61,10 @@ public class DebugLogger : MonoBehaviour
 
     private void OnDisable()
     {
-        UnlinkLogCallback();
+        if (Instance == this)
+        {
+            UnlinkLogCallback();
+        }
     }
 
     void RegisterLogCallback()
@@ -352,7 +359,10 @@ public class DebugLogger : MonoBehaviour
         // Every camera found is deactivated and remembered, so showCameras can turn it back on
         // later.
         Camera[] allCams = FindObjectsOfType<Camera>();
-        hiddenCameras = new List<Camera>();
+        if (!camerasHiden)
+        {
+            hiddenCameras = new List<Camera>();
+        }
         foreach (Camera cam in allCams)
         {
             hiddenCameras.Add(cam);
