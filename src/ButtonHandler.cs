@@ -151,14 +151,17 @@ public class ButtonHandler : MonoBehaviour
     }
     
     /// <summary>
-    /// The flag is tracked for every event type, but only OnPress buttons act, and only on the down
-    /// edge, not on release.
+    /// The flag is tracked for every event type; OnPress buttons act on the down edge, OnRelease
+    /// buttons on the release.
     /// </summary>
     private void OnPress(bool IsDown) {
 	    Debug.Log("22");
 	    IsPressDown = IsDown;
 	    
 	    if (ButtonEventType == EventType.OnPress && IsDown) {
+		    CallEvent();
+	    }
+	    else if (ButtonEventType == EventType.OnRelease && !IsDown) {
 		    CallEvent();
 	    }
     }
