@@ -248,7 +248,7 @@ public class SoundManager : MonoBehaviour
             // The 0.1 second cooldown stops repeated enter and exit toggles at the surface from
             // stacking splashes; the timer is reset only when a splash plays.
             Transform CamTransform = PlayerHandler.Instance.CameraTransform;
-            PlayOneShot(SoundManager.SoundList.WaterSplash, CamTransform, CamTransform.position, 1.0f, 1.0f);
+            PlayOneShot(SoundManager.SoundList.WaterSplash, CamTransform, Vector3.zero, 1.0f, 1.0f);
             GameManager.Instance.TimeSinceUnderwaterSplash = 0.0f;
         }
     }
@@ -460,7 +460,7 @@ public class SoundManager : MonoBehaviour
             }
 
             // Sounds whose object was destroyed elsewhere are filtered out by the id lookup, so
-            // they stay in the list.
+            // they stay in the list until the next play drops them.
             ActiveOneShotSounds.RemoveAt(SoundsIds[i]);
         }
     }
@@ -550,8 +550,10 @@ public class SoundManager : MonoBehaviour
 
     void DoPlayOneShot(Vector3 WorldPosition, Transform Parent, SoundList SoundRef, float Pitch, float Volume)
     {
-        // Reuses an existing copy with the same clip and parent, so repeated calls layer
-        // PlayOneShot on one object instead of spawning new ones.
+        // Reuses an existing copy with the same clip and parent, moved to the new position, so
+        // repeated calls layer PlayOneShot on one object instead of spawning new ones.
+        // Entries whose object is gone, e.g. with a destroyed parent, are dropped first.
+        ActiveOneShotSounds.RemoveAll(Data => Data == null || Data.Obj == null);
         List<int> FoundSoundIndexs = GetAudioDataIdsUsingSoundRef(SoundRef, Parent);
 
         // The configured source is only a template; its settings are copied onto the instance on
@@ -563,6 +565,7 @@ public class SoundManager : MonoBehaviour
         if (FoundSoundIndexs.Count >= 1)
         {
             NewObj = ActiveOneShotSounds[FoundSoundIndexs[0]];
+            NewObj.Obj.transform.position = WorldPosition;
         }
         else
         {
@@ -920,9 +923,8 @@ public class SoundManager : MonoBehaviour
 
             WantedVolume = Mathf.Clamp(WantedVolume, 0.0f, 1.0f);
 
-            // Pitch is forced to 1 on every step, overriding any pitch set when the sound was
-            // played.
-            AdjustSound(RequestedSound, 1.0f, WantedVolume);
+            // Pitch is kept as the sound was played.
+            AdjustSound(RequestedSound, SourceList[(int)RequestedSound].pitch, WantedVolume);
 
             yield return null;
         }
