@@ -89,6 +89,12 @@ public class ScreenOptionHighlightHandler : MonoBehaviour
                 ChangeSelection();
             }
 
+            // ChangeSelection leaves -1 when no button can be selected.
+            if (SelectedID < 0)
+            {
+                return;
+            }
+
             if (Buttons[SelectedID].IsTurnSensitivity)
             {
                 float TurnAxis = InputManager.Instance.GetHorizontalTurn(InputManager.MovementType.Both);
