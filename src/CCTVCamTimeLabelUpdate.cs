@@ -55,7 +55,7 @@ public class CCTVCamTimeLabelUpdate : MonoBehaviour
 
         // The last field is hundredths of a second, from the fraction left over since the last
         // whole-second step.
-        FullString = CachedFullString + ((SecondsSinceUnixUpdate * 100f).ToString("00")) + "\n" + "[FFFF00]" + "四号闭路监控" + "[-]";
+        FullString = CachedFullString + (Mathf.FloorToInt(SecondsSinceUnixUpdate * 100f).ToString("00")) + "\n" + "[FFFF00]" + "四号闭路监控" + "[-]";
     }
 
     private void Update()
@@ -78,6 +78,13 @@ public class CCTVCamTimeLabelUpdate : MonoBehaviour
                 {
                     CachedHour = NewHour;
                     CachedHourString = CachedHour.ToString("00");
+
+                    // Past midnight the date moves on too.
+                    if (CachedHour == 0)
+                    {
+                        DateTime TimeNow = GameManager.Instance.EpochStart.AddSeconds(UnixTime);
+                        CachedStringStart = TimeNow.Day.ToString("00") + "/" + TimeNow.Month.ToString("00") + "/" + TimeNow.Year.ToString("0000") + " ";
+                    }
                 }
 
                 int NewMinute = ((UnixTime / 60) % 60);
