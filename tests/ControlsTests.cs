@@ -81,6 +81,15 @@ public class ControlsTests
         host.Run("tap UnPauseGame", "wait 0.3");
         Assert.Equal(0.5f, Time.timeScale);
         Assert.Equal(0f, Mixer("MasterVolume"));
+        // Set to act on release, the pause button acts when the press lets go
+        var pause = GameHost.Target("PauseGame").GetComponent<ButtonHandler>();
+        pause.ButtonEventType = ButtonHandler.EventType.OnRelease;
+        host.Run("hold PauseGame", "wait 0.3");
+        Assert.Equal(0.5f, Time.timeScale);
+        host.Run("release PauseGame", "wait 0.3");
+        Assert.Equal(0f, Time.timeScale);
+        pause.ButtonEventType = ButtonHandler.EventType.OnClick;
+        host.Run("tap UnPauseGame", "wait 0.3");
 
         Assert.Contains("screens: Pause\n", Key(host, "Escape"));
         Assert.Contains("screens: Pause, Backscreen\n", Key(host, "Escape"));
@@ -231,6 +240,21 @@ public class ControlsTests
         Key(host, "JoystickButton3");
         Assert.False(Game.IsInVehicleMode);
         Assert.Contains("screens: Pause\n", Key(host, "JoystickButton6"));
+        // On Android TV, a screen whose one button is an ad with no picture yet selects nothing
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        Game.IsAndroidTVBuild = true;
+        var ad = new GameObject("OnlyAd");
+        ad.SetActive(false);
+        ad.transform.SetParent(ScreenManager.Instance.ScreenObj[(int)ScreenManager.ScreenType.Pause].transform);
+        var onlyAd = ad.AddComponent<ScreenOptionHighlightHandler>();
+        onlyAd.ScreenType = ScreenManager.ScreenType.Pause;
+        onlyAd.Buttons.Add(new ScreenButtons { IASTexture = ad.AddComponent<UITexture>() });
+        ad.SetActive(true);
+        host.Run("wait 0.1");
+        System.Console.SetError(stderr);
+        Assert.DoesNotContain("Exception", errors.ToString());
 
         Input.SetTouches(new[] { new Touch() });
         host.Run("wait 0.1");
@@ -279,6 +303,9 @@ public class ControlsTests
         host.Run("tap PopupMessageOkButton", "tap DebugCompleteMission", "wait 0.5");
         Assert.Equal(1, Analytics.TotalJobsCompleted);
 
+        // A second logger goes and leaves the log to the first
+        new GameObject("DebugLogger2").AddComponent<DebugLogger>();
+        host.Run("wait 0.1");
         // Taps in the screen's bands: 1 right-bottom, 2 left-bottom, 3 right-top, 4 left-top
         foreach (char band in "1234223432344234")
         {

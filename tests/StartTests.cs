@@ -11,6 +11,10 @@ public class StartTests
         Assert.Contains("screens: Menu\n", host.Run("show"));
         Assert.True(SoundManager.Instance.SourceList[(int)SoundManager.SoundList.MenuMusic].isPlaying);
         Assert.True(TrafficLaneManager.Instance.TotalAIVehicles > 0);
+        // A sound played again elsewhere plays where it is asked for
+        SoundManager.Instance.PlayOneShot(SoundManager.SoundList.Ricochet1, new Vector3(5, 0, 0));
+        SoundManager.Instance.PlayOneShot(SoundManager.SoundList.Ricochet1, new Vector3(-5, 0, 0));
+        Assert.Equal(new Vector3(-5, 0, 0), SoundManager.Instance.GetAudioDataUsingSoundRef(SoundManager.SoundList.Ricochet1)[0].Obj.transform.position);
         Assert.Equal(GameManager.ControlMethods.Button, GameManager.Instance.SelectedControlMethod);
 
         SaveDataManager.Instance.PlayerSettings.ControlMethod = GameManager.ControlMethods.Tilt;
