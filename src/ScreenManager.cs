@@ -165,8 +165,11 @@ public class ScreenManager : MonoBehaviour
         if (ScreenObj[(int)RequestedScreen].activeSelf)
         {
             ScreenObj[(int)RequestedScreen].SetActive(false);
-            ActiveScreens.RemoveAt(ActiveScreens.Count - 1);
-            LogScreen(ActiveScreens[ActiveScreens.Count - 1]);
+            ActiveScreens.Remove(RequestedScreen);
+            if (ActiveScreens.Count > 0)
+            {
+                LogScreen(ActiveScreens[ActiveScreens.Count - 1]);
+            }
         }
     }
 
