@@ -334,7 +334,10 @@ public class MissionTests
         var log = new System.IO.StringWriter();
         var stderr = System.Console.Error;
         System.Console.SetError(log);
-        Assert.Contains("DeathScreenLabel: 你死了！（在战斗中阵亡！）", host.Run("wait 30", "show"));
+        // His hit chance is random: most runs he kills within 20 s, a few take over 30
+        string shown = "";
+        for (int i = 0; i < 90 && !shown.Contains("DeathScreenLabel"); i++) shown = host.Run("wait 1", "show");
+        Assert.Contains("DeathScreenLabel: 你死了！（在战斗中阵亡！）", shown);
         System.Console.SetError(stderr);
         Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal(1, PM.TotalJobsFailed);
