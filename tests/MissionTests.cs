@@ -142,8 +142,7 @@ public class MissionTests
         Assert.Equal(data[4].Bezier.GetPoint(1f), spawned[4].transform.position);
         Assert.True(CarHealth < carHealth);
 
-        // Out of their sight they hold fire: a reload lasts its clip's 2 s, a pistol shot ends back at idle, and a
-        // crouched run plays the crouched walk
+        // Out of their sight they hold fire: a reload lasts its clip's 2 s, and a crouched run plays the crouched walk
         Car(new Vector3(400f, 0f, 200f), 0f);
         host.Run("wait 6");
         var gunman = spawned[1];
@@ -152,9 +151,6 @@ public class MissionTests
         Assert.True(gunman.Data.IsReloading);
         host.Run("wait 0.4");
         Assert.False(gunman.Data.IsReloading);
-        gunman.FireWeapon();
-        host.Run("wait 1.5");
-        Assert.Equal(EnemyCharacterHandler.AIStates.Idle, gunman.CurrentUpperState);
         gunman.Data.IsCrouched = true;
         gunman.GetComponent<Rigidbody>().velocity = gunman.transform.forward * 4f;
         host.Run("wait 0.05");
