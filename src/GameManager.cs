@@ -684,7 +684,7 @@ public class GameManager : MonoBehaviour
         // Create the instantiate objects with a short wait between.
         foreach (var Prefab in GameStartInstantiatedPrefabs)
         {
-            var NewGameObject = Instantiate(Prefab) as GameObject;
+            var NewGameObject = Instantiate(Prefab);
             yield return null;
             // Batch optimisations
             if (NewGameObject.CompareTag("InstantiateStatic"))
@@ -707,7 +707,7 @@ public class GameManager : MonoBehaviour
     public void SpawnAITraffic()
     {
         // Spawn traffic
-        int MaxTraffic = ActiveGraphicsTier != GraphicsTier.Tier1 ? !SaveDataManager.Instance.PlayerAnalytics.FastGraphicsMode ? 175 : 100 : !SaveDataManager.Instance.PlayerAnalytics.FastGraphicsMode ? (int)75 : 50;
+        int MaxTraffic = ActiveGraphicsTier != GraphicsTier.Tier1 ? !SaveDataManager.Instance.PlayerAnalytics.FastGraphicsMode ? 175 : 100 : !SaveDataManager.Instance.PlayerAnalytics.FastGraphicsMode ? 75 : 50;
 
         int Tries = 0;
         while (TrafficLaneManager.Instance.TotalAIVehicles < MaxTraffic)
