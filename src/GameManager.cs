@@ -402,13 +402,13 @@ public class GameManager : MonoBehaviour
                 TrafficLaneManager.Instance.AddMonitoredTransform(Instance.Player.CameraTransform);                
 
                 // Damage player if you jump out while vehicle is going too fast
-                float PlayerCurrentSpeedInKPH = VehicleManager.Instance.GetSpeed();
+                float PlayerCurrentSpeedInMPH = VehicleManager.Instance.GetSpeed();
                 // Leaving at 12.5 or more on the speed scale deals speed / 20 damage. For example,
                 // 40 gives 2 damage and 12.5 gives 0.625.
-                if (PlayerCurrentSpeedInKPH >= 12.5f)
+                if (PlayerCurrentSpeedInMPH >= 12.5f)
                 {
-                    // 250 = 12.5 * 20 = 12.5f ~ 45 kph
-                    PlayerManager.Instance.DamagePlayer(PlayerCurrentSpeedInKPH / 20, false, FuelManager.DamageReasons.JumpedOutVehicle);
+                    // 12.5 is the speedometer's 12.5 mph.
+                    PlayerManager.Instance.DamagePlayer(PlayerCurrentSpeedInMPH / 20, false, FuelManager.DamageReasons.JumpedOutVehicle);
                 }
             }
         }
