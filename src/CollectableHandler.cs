@@ -19,9 +19,9 @@ public class CollectableHandler : MonoBehaviour
         transform.rotation = Rotation;
     }
 
-    private void OnTriggerEnter(Collider Obj)
+    private void OnTriggerEnter(Collider Other)
     {
-        if (Obj.gameObject.layer == LayerMask.NameToLayer("WalkingPlayer") || Obj.gameObject.layer == LayerMask.NameToLayer("Player"))
+        if (Other.gameObject.layer == LayerMask.NameToLayer("WalkingPlayer") || Other.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
             switch (CollectableName)
             {
