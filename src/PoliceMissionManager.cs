@@ -1788,13 +1788,13 @@ public class PoliceMissionManager:MonoBehaviour {
 
 				TrafficLaneManager.Instance.DespawnAllTraffic();
 
-				int MetalWardIter = 0;
+				int TrafficSpawnCount = 0;
 				// Chase traffic is cleared and refilled until 50 AI vehicles exist; the loop only
 				// ends if spawning raises TotalAIVehicles.
 				while(TrafficLaneManager.Instance.TotalAIVehicles<50)
 				{
 					TrafficLaneManager.Instance.SpawnRandomTrafficVehicle();
-					MetalWardIter++;
+					TrafficSpawnCount++;
 				}
 
 				TargetCalculations(out TargetDistance, out MissionArrowRotation.z, ChaseMissionData[ActiveMissionId].SpawnedAIVehicle.transform.position);
