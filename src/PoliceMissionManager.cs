@@ -245,7 +245,7 @@ public class PoliceMissionManager:MonoBehaviour {
 			// JobState values used here: -1 idle, 0 prompted, 1 driving to the job, 2 at the job
 			// or following, 3 suspect cuffed or escort near a wave, 4 chase ended by force, 6
 			// completed, 7 failed, 8 waiting for the player to re-enter a vehicle.
-			if(JobState==6)//Destroyed after mission!
+			if(JobState==6)//Completed mission!
 			{
 				HideTutorials();
 
@@ -272,7 +272,7 @@ public class PoliceMissionManager:MonoBehaviour {
 				// check below then waits each frame until the player is back in a vehicle.
 				JobState = 8;
 			}
-			else if(JobState==7)//Successful mission!
+			else if(JobState==7)//Failed mission!
 			{
 				HideTutorials();
 
