@@ -1841,7 +1841,7 @@ public class PoliceMissionManager:MonoBehaviour {
 
 	void SpawnEscortAI(EscortMissionEventData InMissionData)
 	{
-		InMissionData.SpawnedAIVehicle = GameObject.Instantiate(InMissionData.AIVehicleTemplate) as GameObject;
+		InMissionData.SpawnedAIVehicle = GameObject.Instantiate(InMissionData.AIVehicleTemplate);
 		InMissionData.CarAnimation = InMissionData.SpawnedAIVehicle.GetComponent<AICarAnimation>();
 	}
 
@@ -1897,7 +1897,7 @@ public class PoliceMissionManager:MonoBehaviour {
 	{
 		IsMissionReady = false;
 
-		InMissionData.SpawnedAIVehicle = GameObject.Instantiate(InMissionData.AIVehicleTemplate) as GameObject;
+		InMissionData.SpawnedAIVehicle = GameObject.Instantiate(InMissionData.AIVehicleTemplate);
 
 		if(ActiveMissionType==MissionTypes.CarChase_Bike)
 		{
