@@ -535,7 +535,7 @@ public class PoliceMissionManager:MonoBehaviour {
 				case MissionTypes.CarChase_Car:
 					switch(JobState)
 					{
-						case 1:
+						case (int)JobStates.JobState_Active_AttackStarted:
 							TargetCalculations(out TargetDistance, out MissionArrowRotation.z, ChaseMissionData[ActiveMissionId].SpawnedAIVehicle.transform.position);
 							MissionBriefLabel.text = ChaseMissionData[ActiveMissionId].MissionMessages[0];
 
@@ -559,7 +559,7 @@ public class PoliceMissionManager:MonoBehaviour {
 							MissionSuspectStatusInner.rightAnchor.Set(MissionSuspectHp, 0);
 							MissionSuspectStatusInner.ResetAndUpdateAnchors();
 							break;
-						case 2:
+						case (int)JobStates.JobState_Active_AttackStarted_PlayerNeedsToFall:
 							// In chase state 2 the arrow targets the bike rider's transform, which
 							// assumes a BikeAnimation is present.
 							TargetCalculations(out TargetDistance, out MissionArrowRotation.z, ChaseMissionData[ActiveMissionId].BikeAnimation.Rider.transform.position);
@@ -613,7 +613,7 @@ public class PoliceMissionManager:MonoBehaviour {
 								}
 							}
 							break;
-						case 3:
+						case (int)JobStates.JobState_Active_AttackStarted_PlayerIsOffBike:
 							// An arrest (state 3) pays a 100 bonus on top of the normal reward,
 							// which MissionComplete also halves or keeps based on JobState still
 							// being 3.
@@ -621,7 +621,7 @@ public class PoliceMissionManager:MonoBehaviour {
 							IngameMessageManager.Instance.ShowMessage("嫌疑犯在没有致命武力的情况下被捕！（奖励100奖金！）", 4, 0.5f, true);
 							MissionComplete();
 							break;
-						case 4:
+						case (int)JobStates.JobState_Active_AttackStarted_SkippedPlayerFall:
 							MissionComplete();
 							break;
 					}
@@ -2114,11 +2114,11 @@ public class PoliceMissionManager:MonoBehaviour {
 				TotalMissionReward = Mathf.Lerp (2000, 1000, TimeInMission / ChaseMissionData [ActiveMissionId].CompletionBonusTime);
 				TotalMissionReward *= 1.0f + (TotalJobsCompleted*0.05f);
 				// A chase that ends without an arrest (state other than 3) pays half.
-				TotalMissionReward *= JobState != 3 ? 0.5f : 1.0f;
+				TotalMissionReward *= JobState != (int)JobStates.JobState_Active_AttackStarted_PlayerIsOffBike ? 0.5f : 1.0f;
 
 				PlayerManager.Instance.AdjustPlayerCash (Mathf.RoundToInt (TotalMissionReward));
 
-				if(JobState==3)
+				if(JobState==(int)JobStates.JobState_Active_AttackStarted_PlayerIsOffBike)
 				{
 					MessagePopupManager.Instance.ShowMessage ("任务完成！", "干得好！你逮捕了那个危险的司机并赢得了 [b]" + Mathf.RoundToInt (TotalMissionReward) + " 更多[/b] 作为奖励!", OnMissionEndButtonPress, 0.5f);
 				}
