@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Creates an item at the random item spawners position and then returns said item when requested with optional
+/// Creates an item at the random item spawners position and then respawns said item when requested with optional
 /// velocity and angular velocity.
 /// </summary>
 public class RandomItemSpawner : MonoBehaviour
