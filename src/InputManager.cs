@@ -418,7 +418,7 @@ public class InputManager : MonoBehaviour
             //Match Names
             if (ButtonMap[i].RefName == ButtonRef)
             {
-                InputType ButtonName;
+                InputType ButtonInputType;
 
                 //Primary condsider
                 //Use controller button names
@@ -428,23 +428,23 @@ public class InputManager : MonoBehaviour
                     {
                         case InputManager.ButtonMapType.Xbox:
                         {
-                            ButtonName = ButtonMap[i].XboxInputType;
+                            ButtonInputType = ButtonMap[i].XboxInputType;
                             break;
                         }
                         case InputManager.ButtonMapType.Sony:
                         {
                             // Input type has no DS3 variant, unlike key and axis names.
-                            ButtonName = ButtonMap[i].SonyInputType;
+                            ButtonInputType = ButtonMap[i].SonyInputType;
                             break;
                         }
                         case InputManager.ButtonMapType.Amazon:
                         {
-                            ButtonName = ButtonMap[i].AmazonInputType;
+                            ButtonInputType = ButtonMap[i].AmazonInputType;
                             break;
                         }
                         default:
                         {
-                            ButtonName = ButtonMap[i].DefaultInputType;
+                            ButtonInputType = ButtonMap[i].DefaultInputType;
                             break;
                         }
                     }
@@ -453,11 +453,11 @@ public class InputManager : MonoBehaviour
                 //Use keyboard button names
                 else
                 {
-                    ButtonName = ButtonMap[i].KeyboardInputType;
+                    ButtonInputType = ButtonMap[i].KeyboardInputType;
                 }
 
                 //Return value
-                return ButtonName;
+                return ButtonInputType;
             }
         }
         // Names with no ButtonMap entry are treated as Key input.
@@ -471,7 +471,7 @@ public class InputManager : MonoBehaviour
         float ButtonValue = 0;
 
         //MISC: Cached array used for calculation
-        float[] NamesInString = new float[0];
+        float[] InputValues = new float[0];
 
         //Run for inputs that haven't already been run 
         if (!ControllerInputCache.ContainsKey(ButtonName))
@@ -487,11 +487,11 @@ public class InputManager : MonoBehaviour
                     string[] Axes = GetButtonAxisNames(ButtonName);
                     // Each listed axis is read through GetAxis, so touch/keyboard extra values
                     // with the same name are added and clamped to -1..1.
-                    NamesInString = new float[Axes.Length];
+                    InputValues = new float[Axes.Length];
 
                     for (int i = 0; i < Axes.Length; i++)
                     {
-                        NamesInString[i] = GetAxis(Axes[i]);
+                        InputValues[i] = GetAxis(Axes[i]);
                     }
                     break;
                 }
@@ -501,19 +501,19 @@ public class InputManager : MonoBehaviour
                 {
                     //Get button names
                     KeyCode[] Keys = GetButtonKeyNames(ButtonName);
-                    NamesInString = new float[Keys.Length];
+                    InputValues = new float[Keys.Length];
 
                     for (int i = 0; i < Keys.Length; i++)
                     {
                         // Digital keys read as 0 or 1.
-                        NamesInString[i] = GetKey(Keys[i]) ? 1 : 0;
+                        InputValues[i] = GetKey(Keys[i]) ? 1 : 0;
                     }
                     break;
                 }
             }
 
             //Apply Calculation Input
-            ButtonValue = Mathf.Max(NamesInString);
+            ButtonValue = Mathf.Max(InputValues);
 
             // The result is the largest source. Keys {0, 1} give 1, and axes {-0.8, 0.3} give 0.3,
             // so a negative axis never beats another source reading 0. An empty mapping gives 0.
