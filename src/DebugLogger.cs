@@ -71,7 +71,7 @@ public class DebugLogger : MonoBehaviour
     {
         // Unity keeps a single handler here, so registering replaces whatever handler was set
         // before.
-        Application.RegisterLogCallback(new Application.LogCallback(HandleHandleLogCallbackhandler));
+        Application.RegisterLogCallback(new Application.LogCallback(HandleLogCallback));
     }
 
     void UnlinkLogCallback()
@@ -80,7 +80,7 @@ public class DebugLogger : MonoBehaviour
         Application.RegisterLogCallback(null);
     }
 
-    void HandleHandleLogCallbackhandler(string inCondition, string inStackTrace, LogType inType)
+    void HandleLogCallback(string inCondition, string inStackTrace, LogType inType)
     {
         // we simply take the condition and store & pass that as the data to display
 
