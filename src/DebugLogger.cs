@@ -139,7 +139,7 @@ public class DebugLogger : MonoBehaviour
 
             // Mouse Y runs from the bottom of the screen. Only taps with x in the 50–75% band
             // count as "right", and only y in the 50–75% band counts as "top". Any other tap falls
-            // to false, so taps outside those bands append "2" or "4".
+            // to false, so taps outside the x band append "2" or "4".
             if (mousePosX > (screenWidth * 0.5f) && mousePosX < (screenWidth * 0.75f))
             {
                 isXRight = true;
