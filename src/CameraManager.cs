@@ -463,8 +463,8 @@ public class CameraManager : MonoBehaviour
         Vector3 MovementVelocity = Vector3.Lerp(FocusPoint - MovementDelta, VelocityOverride, ((!UseVelocityOverride || VeloFromTireSkid) ? (UseVelocityOverride ? 1f : 0f) : 5f) * Time.unscaledDeltaTime); // Cheap hack
         MovementVelocity.y = 0f;
 
-        // Saved unflattened in y, the same as FocusPoint, so next frame's movement delta is purely
-        // horizontal.
+        // Saved with y already zeroed, the same as FocusPoint, so next frame's movement delta is
+        // purely horizontal.
         LastPosition = FocusPoint;
 
         VehicleData ActiveVehicle = VehicleManager.Instance.GetActiveVehicle();
