@@ -27,7 +27,7 @@ public class SoundManager : MonoBehaviour
     List<Directions> WantedFadeDirection = new List<Directions>();
 
     /// <summary>
-    /// Holds no entries in the shown code; nothing adds to, reads or clears it.
+    /// Always empty; nothing adds to, reads or clears it.
     /// </summary>
     List<AudioSource> TempDuplicateSources = new List<AudioSource>();
 
