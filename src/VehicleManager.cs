@@ -1158,17 +1158,16 @@ public class VehicleManager : MonoBehaviour
 
 			if (OldVehicleId >= 0)
 			{
-				// After the switch, OldVehicle is the newly active car, and NewVehicle is the
-				// previously active one. That previous container is hidden, and the new car spawns
-				// at its position and rotation.
-				VehicleData OldVehicle = GetActiveVehicle();
-				VehicleData NewVehicle = Vehicles[OldVehicleId];
+				// The previously active car's container is hidden, and the new car spawns at its
+				// position and rotation.
+				VehicleData NewVehicle = GetActiveVehicle();
+				VehicleData OldVehicle = Vehicles[OldVehicleId];
 
-				NewVehicle.Container.SetActive(false);
+				OldVehicle.Container.SetActive(false);
 
 				if (ChangePos)
 				{
-					SpawnVehicle(OldVehicle, NewVehicle.Container.transform.position, NewVehicle.Container.transform.rotation);
+					SpawnVehicle(NewVehicle, OldVehicle.Container.transform.position, OldVehicle.Container.transform.rotation);
 					RestoreVehicleDamage(NewVehicleId);
 				}
 			}
