@@ -527,16 +527,15 @@ public class VehicleManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Maps health to a tint from white to red. BValue lands in the green channel and GValue in the
-	/// blue channel. Blue drops to 0 by 75% health, while green falls by the same amount as health.
-	/// For example, health 0.75 gives (1, 0.75, 0).
+	/// Maps health to a tint from white to red. Blue drops to 0 by 75% health, while green falls by
+	/// the same amount as health. For example, health 0.75 gives (1, 0.75, 0).
 	/// </summary>
 	private Color CalculateDamageColour(float HealthAmount)
 	{
-		float BValue = Mathf.Lerp(1f, 0f, Mathf.Lerp(0.25f, 1.25f, (1f - HealthAmount)) - 0.25f);
-		float GValue = Mathf.Lerp(1f, 0f, Mathf.InverseLerp(0f, 0.25f, (1f - HealthAmount)));
+		float GValue = Mathf.Lerp(1f, 0f, Mathf.Lerp(0.25f, 1.25f, (1f - HealthAmount)) - 0.25f);
+		float BValue = Mathf.Lerp(1f, 0f, Mathf.InverseLerp(0f, 0.25f, (1f - HealthAmount)));
 
-		return new Color(255f / 255f, BValue, GValue);
+		return new Color(255f / 255f, GValue, BValue);
 	}
 
 	/// <summary>
