@@ -598,13 +598,13 @@ public class AINavAgent : MonoBehaviour
             else Travel4WR = 1f;
 
             // A wheel off the ground counts as fully extended (a travel of 1).
-            float num = (Travel4WL - Travel4WR) * 100f;
+            float AntiRollForce = (Travel4WL - Travel4WR) * 100f;
 
             if (groundedL)
-                SelfRigidbody.AddForceAtPosition(WC[i].transform.up * -num, WC[i].transform.position);
+                SelfRigidbody.AddForceAtPosition(WC[i].transform.up * -AntiRollForce, WC[i].transform.position);
 
             if (groundedR)
-                SelfRigidbody.AddForceAtPosition(WC[i + 1].transform.up * num, WC[i + 1].transform.position);
+                SelfRigidbody.AddForceAtPosition(WC[i + 1].transform.up * AntiRollForce, WC[i + 1].transform.position);
         }
     }
 
