@@ -384,8 +384,7 @@ public class AINavAgent : MonoBehaviour
 
         // A 45 degree error to the target gives full steering lock; the avoidance term is only
         // added while the car is going forward.
-        float WantedInputHorizontal = Mathf.Clamp((AngleToTarget / 45f) + (WantToReverse == false ? RaycastHorizontalAdjustment * 1f : 0f), -1f, 1f);
-        InputHorizontal = WantedInputHorizontal;
+        InputHorizontal = Mathf.Clamp((AngleToTarget / 45f) + (WantToReverse == false ? RaycastHorizontalAdjustment * 1f : 0f), -1f, 1f);
 
         if(WantToReverse == false) {
             RaycastSpeedAdjustment = Mathf.Clamp(RaycastSpeedAdjustment, 0.1f, 1f);
