@@ -5,7 +5,7 @@ public class SteeringWheel : MonoBehaviour
     public float Speed = 0.25f; 
 
     /// <summary>
-    /// Both lerp times are in seconds; TimeToStartLerp is not read in the shown code.
+    /// Both lerp times are in seconds; TimeToStartLerp is not read anywhere.
     /// </summary>
     public float TimeToStartLerp = 0.1f; // After this time period, resume lerping to zero.
     public float TotalLerpTime = 0.5f; // The duration of this lerp back to 0
