@@ -41,7 +41,7 @@ public class WaterCollisionHandler : MonoBehaviour
         IsTouchingWater = true;
         // Velocity magnitude is capped at 50 on entry; slower speeds pass unchanged.
         SelfRigidbody.velocity = Vector3.ClampMagnitude(SelfRigidbody.velocity, 50.0f);
-        SoundManager.Instance.PlaySound(SoundManager.SoundList.WaterSplash, base.transform.position, 1.0f, 1.0f, false);
+        SoundManager.Instance.PlaySound(SoundManager.SoundList.WaterSplash, transform.position, 1.0f, 1.0f, false);
     }
     public void OnWaterCollisionExit()
     {
