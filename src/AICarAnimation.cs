@@ -13,15 +13,15 @@ public class AICarAnimation : MonoBehaviour
 
         // Clamped at zero, since the squaring below would turn a negative record into extra
         // health.
-        var wantedLevel = Mathf.Clamp(PoliceMissionManager.Instance.TotalJobsCompleted - PoliceMissionManager.Instance.TotalJobsFailed, 0, int.MaxValue);
+        var TotalJobDifficulty = Mathf.Clamp(PoliceMissionManager.Instance.TotalJobsCompleted - PoliceMissionManager.Instance.TotalJobsFailed, 0, int.MaxValue);
         if (PoliceMissionManager.Instance.ActiveMissionType == PoliceMissionManager.MissionTypes.Escort_Car)
         {
-            // Escort cars gain half as much; level 4 gives 1200 here against 1400 otherwise.
-            VehicleHealth = 1000f + ((50f * wantedLevel * wantedLevel) / 4f);
+            // Escort cars gain half as much; a difficulty of 4 gives 1200 here against 1400 otherwise.
+            VehicleHealth = 1000f + ((50f * TotalJobDifficulty * TotalJobDifficulty) / 4f);
         }
         else
         {
-            VehicleHealth = 1000f + ((50f * wantedLevel * wantedLevel) / 2f);
+            VehicleHealth = 1000f + ((50f * TotalJobDifficulty * TotalJobDifficulty) / 2f);
         }
     }
 
