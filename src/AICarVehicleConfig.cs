@@ -25,7 +25,7 @@ public class AICarVehicleConfig
     public float MaxSpeed = 80f;
 
     /// <summary>
-    /// Example with the defaults: at SpeedPercent 0.85 the scaled term is (0.15 / 0.3) - 1 = -0.5,
+    /// Example with the defaults: at SpeedPercent 0.85 the scaled term is 1 - (0.15 / 0.3) = 0.5,
     /// which clamps up to 0.9, so the steer factor stays between 0.9 and 1.
     /// </summary>
     public float SpeedPercentLimitSteer = 0.7f; // If the actual speed percent is lower then this value, the steering will be limited to MaxSteer. Otherwise, steering is between [1f - MaxSteerLimit] * MaxSteerLimit.
