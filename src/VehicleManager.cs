@@ -1532,7 +1532,9 @@ public class VehicleManager : MonoBehaviour
 
 	
 	/// <summary>
-	/// The mesh damage recording fields below are only touched by the methods that follow.
+	/// Pending lists of vertex ids and their damage offsets, kept in step index for index. New hits
+	/// are appended here while a recording pass is still running. The mesh damage recording fields
+	/// below are only touched by the methods that follow.
 	/// </summary>
 	private List<int> PendingVertIds = new List<int>();
 	private List<Vector3> PendingMeshDamage = new List<Vector3>();
@@ -1572,8 +1574,6 @@ public class VehicleManager : MonoBehaviour
 			IsDamageCalculationRunning = false;
 
 			PendingVertIds.Clear();
-			// Pending lists of vertex ids and their damage offsets, kept in step index for index.
-			// New hits are appended here while a recording pass is still running.
 			PendingMeshDamage.Clear();
 		}
 	}
