@@ -4,7 +4,7 @@ public class AutoConnectJoint : MonoBehaviour
 {
     private void Awake()
     {
-        // This makes the parent character's searched (ONLY THE CHEST) joint look pretty.
-        GetComponent<CharacterJoint>().connectedBody = ((Component)transform.parent).GetComponent<Rigidbody>();
+        // Connects this joint (only the chest has one) to the parent's rigidbody.
+        GetComponent<CharacterJoint>().connectedBody = transform.parent.GetComponent<Rigidbody>();
     }
 }
