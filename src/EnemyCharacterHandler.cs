@@ -105,9 +105,9 @@ public class EnemyCharacterHandler : MonoBehaviour
 			SelfAnimation.enabled = !WantRagdoll;
 		}
 
-		foreach (Rigidbody DRigidbody in RagdollRigidbodies)
+		foreach (Rigidbody RagdollRigidbody in RagdollRigidbodies)
 		{
-			DRigidbody.isKinematic = !WantRagdoll;
+			RagdollRigidbody.isKinematic = !WantRagdoll;
 		}
 
 		// Switching layers lets collisions, and the player check in OnCollision, treat ragdolls
@@ -142,11 +142,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 	/// </summary>
 	public void DestroyOthers(List<GameObject> Parts, GameObject OtherPart)
 	{
-		for (int IIndex = 0; IIndex < Parts.Count; IIndex++)
+		for (int i = 0; i < Parts.Count; i++)
 		{
-			if (OtherPart == null || Parts[IIndex].name != OtherPart.name)
+			if (OtherPart == null || Parts[i].name != OtherPart.name)
 			{
-				UnityEngine.Object.Destroy(Parts[IIndex]);
+				UnityEngine.Object.Destroy(Parts[i]);
 			}
 		}
 	}
@@ -156,11 +156,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 	/// </summary>
 	public GameObject GetLocalPart(List<GameObject> Parts, GameObject OtherPart)
 	{
-		for (int IIndex = 0; IIndex < Parts.Count; IIndex++)
+		for (int i = 0; i < Parts.Count; i++)
 		{
-			if (Parts[IIndex].name == OtherPart.name)
+			if (Parts[i].name == OtherPart.name)
 			{
-				return Parts[IIndex];
+				return Parts[i];
 			}
 		}
 		return null;
@@ -184,10 +184,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Ammo, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -197,10 +197,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Body, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -210,10 +210,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Hand, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -223,10 +223,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Head, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -236,10 +236,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Pants, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -249,10 +249,10 @@ public class EnemyCharacterHandler : MonoBehaviour
 		DestroyOthers(PartList.Shoes, InPart);
 		if (InPart != null && InMat != null)
 		{
-			Renderer component = InPart.GetComponent<Renderer>();
-			if (component != null)
+			Renderer PartRenderer = InPart.GetComponent<Renderer>();
+			if (PartRenderer != null)
 			{
-				component.material = InMat;
+				PartRenderer.material = InMat;
 			}
 		}
 	}
@@ -924,11 +924,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 				else
 				{
 					TracerLineRenderer.SetPosition(1, HitInfo.point);
-					UnfreezeOnCollision componentInParent  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
+					UnfreezeOnCollision UnfreezeAction  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
 
-					if (componentInParent != null)
+					if (UnfreezeAction != null)
 					{
-						componentInParent.OnWeaponAttack(HitInfo.point, 100f, 2f);
+						UnfreezeAction.OnWeaponAttack(HitInfo.point, 100f, 2f);
 					}
 				}
 			}
@@ -995,11 +995,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 				{
 					TracerLineRenderer.SetPosition(1, HitInfo.point);
 
-					UnfreezeOnCollision componentInParent  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
+					UnfreezeOnCollision UnfreezeAction  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
 
-					if (componentInParent != null)
+					if (UnfreezeAction != null)
 					{
-						componentInParent.OnWeaponAttack(HitInfo.point, 100f, 2f);
+						UnfreezeAction.OnWeaponAttack(HitInfo.point, 100f, 2f);
 					}
 				}
 			}
@@ -1058,11 +1058,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 				DecalManager.CreateDecal("BulletHole", HitInfo.point + HitInfo.normal * 0.05f, Quaternion.LookRotation(HitInfo.normal), HitInfo.transform, false);
 
-				UnfreezeOnCollision componentInParent  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
+				UnfreezeOnCollision UnfreezeAction  = HitInfo.collider.GetComponent<UnfreezeOnCollision>();
 
-				if (componentInParent != null)
+				if (UnfreezeAction != null)
 				{
-					componentInParent.OnWeaponAttack(HitInfo.point, 100f, 2f);
+					UnfreezeAction.OnWeaponAttack(HitInfo.point, 100f, 2f);
 				}
 			}
 		}
@@ -1144,23 +1144,23 @@ public class EnemyCharacterHandler : MonoBehaviour
 		{
 			// Layer 0 is the lower body and layer 1 the upper, matching BodySection.Lower and
 			// Upper, so each recursive call casts the loop index to a section.
-			for (int IIndex = 0; IIndex < 2; IIndex++)
+			for (int i = 0; i < 2; i++)
 			{
 				// AllOverride clears both layers first so the new clip replaces whatever is
 				// playing, even a clip with the same id or tag, and bypasses any pending
 				// cross-fade.
 				if (BodyAnimationPart == EnemyCharacterHandler.BodySection.AllOverride)
 				{
-					AnimationIdPlaying[IIndex] = -1;
+					AnimationIdPlaying[i] = -1;
 
-					AnimationTagPlaying[IIndex] = string.Empty;
+					AnimationTagPlaying[i] = string.Empty;
 
-					IsAnimationPlaying[IIndex] = false;
+					IsAnimationPlaying[i] = false;
 
-					IsLayerCrossFading[IIndex] = false;
+					IsLayerCrossFading[i] = false;
 				}
 
-				SetAnimation(AnimationName, AnimationSpeed, (EnemyCharacterHandler.BodySection)IIndex, AnimationTag);
+				SetAnimation(AnimationName, AnimationSpeed, (EnemyCharacterHandler.BodySection)i, AnimationTag);
 			}
 		}
 		else if (AnimationIdPlaying[(int)BodyAnimationPart] == GetAnimationID(AnimationName))
@@ -1291,11 +1291,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 	/// </summary>
 	public int GetAnimationID(string AnimationName)
 	{
-		for (int IIndex = 0; IIndex < CachedAnimatorClips.Length; IIndex++)
+		for (int i = 0; i < CachedAnimatorClips.Length; i++)
 		{
-			if (CachedAnimatorClips[IIndex].name == AnimationName)
+			if (CachedAnimatorClips[i].name == AnimationName)
 			{
-				return IIndex;
+				return i;
 			}
 		}
 		return -1;
