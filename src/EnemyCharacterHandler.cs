@@ -36,7 +36,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 	private Rigidbody SelfRigidbody;
 
-	private Animator SelfAnimation;
+	private Animator SelfAnimator;
 
 	public EnemyCharacterHandler.AIStates CurrentLowerState;
 
@@ -100,9 +100,9 @@ public class EnemyCharacterHandler : MonoBehaviour
 			SelfRigidbody.isKinematic = !WantRagdoll;
 		}
 
-		if (SelfAnimation != null)
+		if (SelfAnimator != null)
 		{
-			SelfAnimation.enabled = !WantRagdoll;
+			SelfAnimator.enabled = !WantRagdoll;
 		}
 
 		foreach (Rigidbody RagdollRigidbody in RagdollRigidbodies)
@@ -119,7 +119,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 	{
 		SelfRigidbody = GetComponent<Rigidbody>();
 
-		SelfAnimation = GetComponent<Animator>();
+		SelfAnimator = GetComponent<Animator>();
 
 		// Every character starts animated and kinematic, whatever the ragdoll bodies were set to
 		// in the prefab.
@@ -130,9 +130,9 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 	private void Start()
 	{
-		if (SelfAnimation != null && !Data.IsVehicle)
+		if (SelfAnimator != null && !Data.IsVehicle)
 		{
-			CachedAnimatorClips = SelfAnimation.runtimeAnimatorController.animationClips;
+			CachedAnimatorClips = SelfAnimator.runtimeAnimatorController.animationClips;
 		}
 	}
 
@@ -517,7 +517,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 	public bool AnimatorIsPlaying(int Layer)
 	{
 		// Normalized time counts the loops completed, so a non-looping clip ends when it reaches 1.
-		return SelfAnimation.isInitialized && SelfAnimation.GetCurrentAnimatorStateInfo(Layer).normalizedTime < 1f;
+		return SelfAnimator.isInitialized && SelfAnimator.GetCurrentAnimatorStateInfo(Layer).normalizedTime < 1f;
 	}
 
 	public void Update()
@@ -1135,7 +1135,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 			return;
 		}
 
-		if (SelfAnimation == null || !SelfAnimation.isInitialized)
+		if (SelfAnimator == null || !SelfAnimator.isInitialized)
 		{
 			return;
 		}
@@ -1165,11 +1165,11 @@ public class EnemyCharacterHandler : MonoBehaviour
 		}
 		else if (AnimationIdPlaying[(int)BodyAnimationPart] == GetAnimationID(AnimationName))
 		{
-			SelfAnimation.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
+			SelfAnimator.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
 		}
 		else if (AnimationTag != string.Empty && AnimationTagPlaying[(int)BodyAnimationPart] == AnimationTag)
 		{
-			SelfAnimation.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
+			SelfAnimator.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
 		}
 		else
 		{
@@ -1185,7 +1185,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 			// 0.1.
 			AnimationSpeed = Mathf.Clamp(AnimationSpeed, 0.1f, 10f);
 
-			SelfAnimation.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
+			SelfAnimator.SetFloat("PlaybackSpeed_Layer" + (int)BodyAnimationPart, AnimationSpeed);
 
 			AnimationIdPlaying[(int)BodyAnimationPart] = GetAnimationID(AnimationName);
 
@@ -1207,7 +1207,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 				IsLayerCrossFading[(int)BodyAnimationPart] = false;
 
-				SelfAnimation.Play(AnimationName, (int)BodyAnimationPart);
+				SelfAnimator.Play(AnimationName, (int)BodyAnimationPart);
 
 				StartCoroutine(WaitForAnimationToEnd((int)BodyAnimationPart));
 			}
@@ -1226,7 +1226,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 
 		float TotalWaitTime = 0f;
 
-		SelfAnimation.CrossFade(AnimationName, 0.1f, AnimationLayer, 0f);
+		SelfAnimator.CrossFade(AnimationName, 0.1f, AnimationLayer, 0f);
 
 		while (TotalWaitTime < 0.1f)
 		{
@@ -1240,7 +1240,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 			yield return null;
 		}
 
-		SelfAnimation.Play(AnimationName, AnimationLayer);
+		SelfAnimator.Play(AnimationName, AnimationLayer);
 
 		IsLayerCrossFading[AnimationLayer] = false;
 
@@ -1266,7 +1266,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 		// one.
 		yield return new WaitForEndOfFrame();
 
-		while (SelfAnimation.GetCurrentAnimatorStateInfo(AnimationLayer).IsName(AnimationName) && AnimatorIsPlaying(AnimationLayer))
+		while (SelfAnimator.GetCurrentAnimatorStateInfo(AnimationLayer).IsName(AnimationName) && AnimatorIsPlaying(AnimationLayer))
 		{
 			if (!IsAnimationPlaying[AnimationLayer] || AnimationIdPlaying[AnimationLayer] != AnimationID)
 			{
