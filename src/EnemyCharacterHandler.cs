@@ -389,7 +389,7 @@ public class EnemyCharacterHandler : MonoBehaviour
 			Data.RemainingHealth -= Damage;
 		}
 
-		EnemyCharacterManager.Instance.SetEnemyHPBar((float)Data.RemainingHealth / (float)Data.TotalHealth);
+		EnemyCharacterManager.Instance.SetEnemyHPBar((float)Data.RemainingHealth / Data.TotalHealth);
 
 		SoundManager.Instance.PlayOneShot("SoldierHit" + (UnityEngine.Random.Range(0, 3) + 1), base.transform, Vector3.zero, 1f, 1f);
 
