@@ -271,7 +271,7 @@ public class PlayerManager : MonoBehaviour
   {
     // Two extra cells hold the armor and more-coins buttons. With 14 weapons and 8 per row, 16
     // cells give 2 rows.
-    int TotalRows = Mathf.CeilToInt((float)(Weapons.Count + 2) / (float)WeaponSelectionIconsPerRow);
+    int TotalRows = Mathf.CeilToInt((float)(Weapons.Count + 2) / WeaponSelectionIconsPerRow);
 
     // This splits the container width into equal cells with the gaps in between. With 8 per row
     // and 0.015 spacing: (1 - 0.015 * 7) / 8 = 0.111875 per cell.
@@ -790,11 +790,11 @@ public class PlayerManager : MonoBehaviour
           EnemyCharacterHandler EnemyCharacter = HitRayCast.collider.GetComponentInParent<EnemyCharacterHandler>();
           // Damage is split across pellets and rounded up. For 25 damage and 6 pellets, each
           // pellet does ceil(4.17) = 5, for 30 in total if all pellets hit.
-          EnemyCharacter.HitEnemy(Mathf.CeilToInt((float)ActiveWeapon.Damage / (float)Fragments), HitRayCast.collider.gameObject);
+          EnemyCharacter.HitEnemy(Mathf.CeilToInt((float)ActiveWeapon.Damage / Fragments), HitRayCast.collider.gameObject);
           break;
         case "Hostage":
           EnemyCharacterHandler HostageCharacter = HitRayCast.collider.GetComponentInParent<EnemyCharacterHandler>();
-          HostageCharacter.HitEnemy(Mathf.CeilToInt((float)ActiveWeapon.Damage / (float)Fragments), HitRayCast.collider.gameObject);
+          HostageCharacter.HitEnemy(Mathf.CeilToInt((float)ActiveWeapon.Damage / Fragments), HitRayCast.collider.gameObject);
           break;
         case "AI":
           if (ActiveWeapon.ImpactDecal != string.Empty)
@@ -900,7 +900,7 @@ public class PlayerManager : MonoBehaviour
     }
     else if (ActiveWeapon.ImpactDuplicateTransform != null && ActiveWeapon.ImpactDuplicateTemplate != null)
     {
-      GameObject SpawnedObject = Instantiate(ActiveWeapon.ImpactDuplicateTemplate, ActiveWeapon.ImpactDuplicateTransform.position, ActiveWeapon.ImpactDuplicateTransform.rotation) as GameObject;
+      GameObject SpawnedObject = Instantiate(ActiveWeapon.ImpactDuplicateTemplate, ActiveWeapon.ImpactDuplicateTransform.position, ActiveWeapon.ImpactDuplicateTransform.rotation);
 
       // A throw velocity of zero spawns the object without any push.
       if (!Mathf.Approximately(ActiveWeapon.ThrowVelocity, 0))
