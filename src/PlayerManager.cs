@@ -822,8 +822,8 @@ public class PlayerManager : MonoBehaviour
           break;
         case "AIBikeRider":
           AINavAgent BikeRiderAI = HitRayCast.collider.GetComponentInParent<AINavAgent>();
-          int CurrentJobId = PoliceMissionManager.Instance.JobState;
-          switch (CurrentJobId)
+          int CurrentJobState = PoliceMissionManager.Instance.JobState;
+          switch (CurrentJobState)
           {
             case (int)PoliceMissionManager.JobStates.JobState_Active_AttackStarted:
               if (BikeRiderAI != null)
