@@ -106,8 +106,8 @@ public class PlayerHandler : MonoBehaviour {
         RaycastHit GroundHit = new RaycastHit();
         // Above water the ray stops on the surface. Underwater, water is excluded so the ray
         // reaches the bottom.
-        LayerMask ActiveObstacleLayers = IsUnderWater ? PlayerManager.Instance.GroundLayers : PlayerManager.Instance.GroundLayers | (1 << LayerMask.NameToLayer("Water"));
-        if(Physics.Raycast(this.transform.position + Vector3.up, Vector3.down, out GroundHit, 100f, ActiveObstacleLayers)) {
+        LayerMask ActiveGroundLayers = IsUnderWater ? PlayerManager.Instance.GroundLayers : PlayerManager.Instance.GroundLayers | (1 << LayerMask.NameToLayer("Water"));
+        if(Physics.Raycast(this.transform.position + Vector3.up, Vector3.down, out GroundHit, 100f, ActiveGroundLayers)) {
             if(!IsUnderWater) {
                 if(GroundHit.collider.CompareTag("Water")) {
                     IsInWater = true;
