@@ -407,7 +407,6 @@ public class GameManager : MonoBehaviour
                 // 40 gives 2 damage and 12.5 gives 0.625.
                 if (PlayerCurrentSpeedInMPH >= 12.5f)
                 {
-                    // 12.5 is the speedometer's 12.5 mph.
                     PlayerManager.Instance.DamagePlayer(PlayerCurrentSpeedInMPH / 20, false, FuelManager.DamageReasons.JumpedOutVehicle);
                 }
             }
